@@ -40,7 +40,7 @@ public class FreeGiftController2d : MonoBehaviour
         }
     }
 
-    public void Play(int donutsCount, System.Action onStartAnimation, System.Action onFinishAnimation)
+    public void Play(int donutsCount, System.Action onStartAnimation = null, System.Action onFinishAnimation = null)
     {
         StartCoroutine(_Play(donutsCount, onStartAnimation, onFinishAnimation));
     }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Valdavio;
 
 /// <summary>
 /// Entry screen; a tap starts gameplay.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Game;
 
 /// <summary>
 /// Plays background music on two sources: index 0 is the current track, index 1 the one fading in.

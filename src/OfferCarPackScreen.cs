@@ -1,5 +1,4 @@
 using UnityEngine;
-using Valdavio;
 
 /// <summary>
 /// The loading overlay is shown while a purchase runs; the screen closes only on success.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Valdavio;
 
 /// <summary>
 /// Donut offer screen. A successful purchase closes it and ends the offer.

@@ -566,7 +566,7 @@ public class PlayerCar : Store3DItem, IBigDonutCollisionEventReciver, ITankColli
 		{
 			switch (collectible.type)
 			{
-				case Collectible.Type.Donut:
+				case CollectibleType.Donut:
 					if (_dountVfx)
 					{
 						_dountVfx.Play();

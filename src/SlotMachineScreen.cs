@@ -55,7 +55,7 @@ public class SlotMachineScreen : IScreen {
             SingletonMonoBehaviour<PlayerProfile>.instance.SelectCar(_carNameCached, true);
         }
         // The run is restarted only when gameplay is waiting, then the screen goes back.
-        if (GamePlay.state == GamePlayState.Wait) {
+        if (GamePlay.state == GamePlay.State.WaitingPlayingGame) {
             SingletonMonoBehaviour<GamePlay>.instance.Restart();
         }
         BackScreen();

@@ -78,7 +78,7 @@ public class SocialHelper : MonoBehaviour
 			if (cloudSaveEnabled)
 			{
 				print("Social: platform.LoadFromCloud");
-				StartProcess(platform.LoadFromCloud());
+				StartProcess(platform.LoadFromCloud(false));
 			}
 
 			if (signInOnStart)
@@ -95,7 +95,7 @@ public class SocialHelper : MonoBehaviour
 			if (cloudSaveEnabled && platform.needSave)
 			{
 				print("Social: platform.SaveToCloud");
-				StartProcess(platform.SaveToCloud());
+				StartProcess(platform.SaveToCloud(false));
 				// Both flags are cleared as soon as the job starts, so a failed save or push is
 				// not retried until new data arrives.
 				platform.needSave = false;

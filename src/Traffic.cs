@@ -86,7 +86,7 @@ public class Traffic : MonoBehaviour, IBigDonutCollisionEventReciver
             _carController.Init(laneIndex, UnityEngine.Random.Range(_settings.timeForManeuverMin, _settings.timeForManeuverMax));
         }
 
-        if(GamePlay.state == GamePlay.State.Gameplay)
+        if(GamePlay.state == GamePlay.State.PlayingGame)
         {
             if(laneIndex == GamePlay.playerCar.CurrentLaneIndex)
             {

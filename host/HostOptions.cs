@@ -1,0 +1,9 @@
+namespace Host
+{
+    public class HostOptions
+    {
+        public string dataFolder = "./userdata";
+        public bool printAnalytics;
+        public bool printErrors;
+    }
+}

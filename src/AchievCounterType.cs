@@ -1,0 +1,7 @@
+public enum AchievCounterType
+{
+    Timer,
+    Donuts,
+    Distance,
+    Slides
+}

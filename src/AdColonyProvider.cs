@@ -1,0 +1,6 @@
+/// <summary>
+/// Rewarded videos from AdColony, through its SDK.
+/// </summary>
+public class AdColonyProvider : AdNetworkProvider<AdColonyProvider>
+{
+}

@@ -1,0 +1,5 @@
+public enum EnvironmentParticlesType
+{
+    None,
+    Snow
+}

@@ -1,0 +1,6 @@
+public interface IAchievCounter
+{
+    AchievCounterType type { get; }
+    int Count { get; }
+    void OnChangeCount(int delta);
+}

@@ -1,0 +1,4 @@
+public interface IAchievSimple
+{
+    void Unlock();
+}

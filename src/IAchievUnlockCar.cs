@@ -1,0 +1,5 @@
+public interface IAchievUnlockCar
+{
+    string carId { get; }
+    void Unlock(string car);
+}

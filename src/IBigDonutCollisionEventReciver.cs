@@ -1,0 +1,4 @@
+public interface IBigDonutCollisionEventReciver
+{
+    void OnBigDonutCollisionEnter();
+}

@@ -1,0 +1,7 @@
+public interface IHaveGift
+{
+    bool isEnableGift { get; }
+    int donutsGift { get; }
+    void Collect();
+    string ToStringTimer();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ITankCollisionEventReciver
+{
+    void OnTankCollisionEnter(Collision collision, Rigidbody tankRigidBody);
+}

@@ -1,0 +1,6 @@
+public enum LeaderBoardLoadingPopupState
+{
+    ShowLoading,
+    ShowRetry,
+    Hide
+}

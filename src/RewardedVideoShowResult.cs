@@ -1,0 +1,6 @@
+public enum RewardedVideoShowResult
+{
+    Succeeded,
+    Failed,
+    Cancelled
+}

@@ -1,0 +1,20 @@
+public enum StatisticsAction
+{
+    MeetingBigDonut,
+    CapiasDone,
+    SelectCar,
+    BuyCar,
+    MeetingDucks,
+    MeetingGalaxy,
+    ValidateOnServerNotConfirm,
+    BuyDonutsOffer,
+    MeetingPill,
+    PressFreeGift,
+    PressQuestReward,
+    PressRateUs,
+    PressWinPrize,
+    PressRewardedVideo,
+    MeetingTank,
+    MeetingUfo,
+    InviteFriend
+}

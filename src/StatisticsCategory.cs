@@ -1,0 +1,8 @@
+public enum StatisticsCategory
+{
+    UserAction,
+    Payment,
+    RoadEvent,
+    Event,
+    VK
+}

@@ -1,0 +1,5 @@
+public enum StatisticsTimingCategory
+{
+    Social,
+    Payment
+}

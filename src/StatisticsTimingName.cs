@@ -1,0 +1,6 @@
+public enum StatisticsTimingName
+{
+    Init,
+    Encrypt,
+    ValidateOnServer
+}

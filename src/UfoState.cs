@@ -1,0 +1,6 @@
+public enum UfoState
+{
+    Normal,
+    Up,
+    GoOut
+}

@@ -1,0 +1,6 @@
+public enum VkLeaderBoardType
+{
+    Score,
+    Level,
+    Points
+}

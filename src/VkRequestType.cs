@@ -1,0 +1,5 @@
+public enum VkRequestType
+{
+    Invite,
+    Request
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Rewarded videos from Vungle, through its SDK.
+/// </summary>
+public class VungleProvider : AdNetworkProvider<VungleProvider>
+{
+}

@@ -1,0 +1,10 @@
+public enum WidgetWarningType
+{
+    BigDonuts,
+    Capias,
+    Ducks,
+    Galaxy,
+    Pill,
+    Tank,
+    UFO
+}

@@ -1,0 +1,3 @@
+// Stand-in for NGUI's UIButtonColor: the base of UIButton; tints nothing.
+public class UIButtonColor : UIWidgetContainer {
+}

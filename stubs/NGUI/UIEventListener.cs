@@ -1,0 +1,25 @@
+// Stand-in for NGUI's UIEventListener: forwards the OnClick and OnPress messages sent to its object
+// to the delegates added at run time.
+using UnityEngine;
+
+public class UIEventListener : MonoBehaviour {
+    public delegate void VoidDelegate(GameObject go);
+    public delegate void BoolDelegate(GameObject go, bool state);
+
+    public VoidDelegate onClick;
+    public BoolDelegate onPress;
+
+    void OnClick() {
+        if (onClick != null) onClick(gameObject);
+    }
+
+    void OnPress(bool isPressed) {
+        if (onPress != null) onPress(gameObject, isPressed);
+    }
+
+    public static UIEventListener Get(GameObject go) {
+        var listener = go.GetComponent<UIEventListener>();
+        if (listener == null) listener = go.AddComponent<UIEventListener>();
+        return listener;
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Soomla's IStoreAssets: what the game hands the store at initialisation.
+namespace Soomla.Store
+{
+    public interface IStoreAssets
+    {
+        int GetVersion();
+        VirtualCurrency[] GetCurrencies();
+        VirtualGood[] GetGoods();
+        VirtualCurrencyPack[] GetCurrencyPacks();
+        VirtualCategory[] GetCategories();
+    }
+}

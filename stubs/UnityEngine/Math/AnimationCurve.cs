@@ -1,0 +1,107 @@
+// Stand-in for Unity's AnimationCurve (UnityEngine): real math, no engine.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public class AnimationCurve
+    {
+        private Keyframe[] m_Keys;
+
+        public AnimationCurve() { m_Keys = new Keyframe[0]; }
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public Keyframe[] keys
+        {
+            get { return (Keyframe[])m_Keys.Clone(); }
+            set
+            {
+                Keyframe[] copy = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
+                // Stable sort by time.
+                for (int i = 1; i < copy.Length; i++)
+                {
+                    Keyframe k = copy[i];
+                    int j = i - 1;
+                    while (j >= 0 && copy[j].time > k.time) { copy[j + 1] = copy[j]; j--; }
+                    copy[j + 1] = k;
+                }
+                m_Keys = copy;
+            }
+        }
+
+        public int length { get { return m_Keys.Length; } }
+
+        // Inserts in time order with smooth tangents; -1 if a key already sits at that time.
+        public int AddKey(float time, float value)
+        {
+            int index = 0;
+            while (index < m_Keys.Length && m_Keys[index].time < time) index++;
+            if (index < m_Keys.Length && m_Keys[index].time == time) return -1;
+            Keyframe[] next = new Keyframe[m_Keys.Length + 1];
+            Array.Copy(m_Keys, 0, next, 0, index);
+            Array.Copy(m_Keys, index, next, index + 1, m_Keys.Length - index);
+            next[index] = new Keyframe(time, value);
+            m_Keys = next;
+            SmoothTangents(index);
+            return index;
+        }
+
+        private void SmoothTangents(int i)
+        {
+            int n = m_Keys.Length;
+            if (n < 2) return;
+            float m;
+            if (i == 0) m = Slope(m_Keys[0], m_Keys[1]);
+            else if (i == n - 1) m = Slope(m_Keys[n - 2], m_Keys[n - 1]);
+            else m = 0.5f * Slope(m_Keys[i - 1], m_Keys[i]) + 0.5f * Slope(m_Keys[i], m_Keys[i + 1]);
+            m_Keys[i].inTangent = m;
+            m_Keys[i].outTangent = m;
+        }
+
+        private static float Slope(Keyframe a, Keyframe b)
+        {
+            float dx = b.time - a.time;
+            return Mathf.Abs(dx) > 1E-06f ? (b.value - a.value) / dx : 0f;
+        }
+
+        // Cubic Hermite between the two keys around time; clamped to the first/last key outside them.
+        public float Evaluate(float time)
+        {
+            int n = m_Keys.Length;
+            if (n == 0) return 0f;
+            if (n == 1 || time <= m_Keys[0].time) return m_Keys[0].value;
+            if (time >= m_Keys[n - 1].time) return m_Keys[n - 1].value;
+            int lo = 0, hi = n - 1;
+            while (hi - lo > 1)
+            {
+                int mid = (lo + hi) / 2;
+                if (m_Keys[mid].time <= time) lo = mid; else hi = mid;
+            }
+            Keyframe k0 = m_Keys[lo], k1 = m_Keys[hi];
+            float dx = k1.time - k0.time;
+            if (dx <= 0f) return k0.value;
+            float t = (time - k0.time) / dx;
+            float m0 = k0.outTangent * dx, m1 = k1.inTangent * dx;
+            if (float.IsInfinity(m0) || float.IsInfinity(m1)) return k0.value; // stepped key
+            float t2 = t * t, t3 = t2 * t;
+            float a = 2f * t3 - 3f * t2 + 1f, b = t3 - 2f * t2 + t, c = t3 - t2, d = -2f * t3 + 3f * t2;
+            return a * k0.value + b * m0 + c * m1 + d * k1.value;
+        }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
+        }
+
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+        }
+
+        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
+        {
+            return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
+        }
+    }
+}

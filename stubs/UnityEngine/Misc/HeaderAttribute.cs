@@ -1,0 +1,13 @@
+// Stand-in for Unity's HeaderAttribute (UnityEngine): an editor heading above a field.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
+    public class HeaderAttribute : Attribute
+    {
+        public readonly string header;
+
+        public HeaderAttribute(string header) { this.header = header; }
+    }
+}

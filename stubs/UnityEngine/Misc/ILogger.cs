@@ -1,0 +1,10 @@
+// Stand-in for Unity's ILogger (UnityEngine): the switches of the engine's log.
+namespace UnityEngine
+{
+    public interface ILogger
+    {
+        bool logEnabled { get; set; }
+
+        LogType filterLogType { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for Unity's MultilineAttribute (UnityEngine): the editor's line count for a string field.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    public sealed class MultilineAttribute : Attribute
+    {
+        public readonly int lines;
+
+        public MultilineAttribute(int lines) { this.lines = lines; }
+    }
+}

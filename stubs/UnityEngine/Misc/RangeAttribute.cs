@@ -1,0 +1,17 @@
+// Stand-in for Unity's RangeAttribute (UnityEngine): the editor's slider limits for a number field.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    public sealed class RangeAttribute : Attribute
+    {
+        public readonly float min;
+        public readonly float max;
+
+        public RangeAttribute(float min, float max) {
+            this.min = min;
+            this.max = max;
+        }
+    }
+}

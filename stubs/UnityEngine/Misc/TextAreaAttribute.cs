@@ -1,0 +1,17 @@
+// Stand-in for Unity's TextAreaAttribute (UnityEngine): the editor's text box size for a string field.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    public sealed class TextAreaAttribute : Attribute
+    {
+        public readonly int minLines;
+        public readonly int maxLines;
+
+        public TextAreaAttribute(int minLines, int maxLines) {
+            this.minLines = minLines;
+            this.maxLines = maxLines;
+        }
+    }
+}

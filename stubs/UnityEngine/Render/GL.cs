@@ -1,0 +1,16 @@
+// Stand-in for Unity's GL (UnityEngine): immediate-mode drawing calls that draw nothing.
+namespace UnityEngine
+{
+    public sealed class GL
+    {
+        public const int QUADS = 7;
+
+        public static void Begin(int mode) { }
+        public static void End() { }
+        public static void LoadOrtho() { }
+        public static void PushMatrix() { }
+        public static void PopMatrix() { }
+        public static void TexCoord2(float x, float y) { }
+        public static void Vertex3(float x, float y, float z) { }
+    }
+}

@@ -1,0 +1,57 @@
+// Stand-in for Unity's ParticleSystem (UnityEngine): keeps its play state and the particles given to it; simulates nothing.
+using System;
+
+namespace UnityEngine
+{
+    public class ParticleSystem : Component
+    {
+        public struct Particle
+        {
+            private float m_Lifetime;
+
+            public float lifetime { get { return m_Lifetime; } set { m_Lifetime = value; } }
+        }
+
+        public float startLifetime = 5f;
+        [NonSerialized] private bool m_Playing;
+        [NonSerialized] private Particle[] m_Particles = new Particle[0];
+
+        public bool isPlaying { get { return m_Playing; } }
+        public bool isStopped { get { return !m_Playing; } }
+        public int particleCount { get { return m_Particles.Length; } }
+
+        public void Play(bool withChildren = true) { SetPlaying(true, withChildren); }
+
+        public void Stop(bool withChildren = true) { SetPlaying(false, withChildren); }
+
+        private void SetPlaying(bool playing, bool withChildren) {
+            m_Playing = playing;
+            if (!withChildren) return;
+            foreach (var child in GetComponentsInChildren<ParticleSystem>(true)) child.m_Playing = playing;
+        }
+
+        // Adds count particles, each with startLifetime.
+        public void Emit(int count) {
+            int old = m_Particles.Length;
+            Array.Resize(ref m_Particles, old + Math.Max(0, count));
+            for (int i = old; i < m_Particles.Length; i++) m_Particles[i].lifetime = startLifetime;
+        }
+
+        public void Clear(bool withChildren = true) {
+            m_Particles = new Particle[0];
+            if (!withChildren) return;
+            foreach (var child in GetComponentsInChildren<ParticleSystem>(true)) child.m_Particles = new Particle[0];
+        }
+
+        public int GetParticles(Particle[] particles) {
+            int n = Math.Min(particles.Length, m_Particles.Length);
+            Array.Copy(m_Particles, particles, n);
+            return n;
+        }
+
+        public void SetParticles(Particle[] particles, int size) {
+            m_Particles = new Particle[Math.Max(0, Math.Min(size, particles.Length))];
+            Array.Copy(particles, m_Particles, m_Particles.Length);
+        }
+    }
+}

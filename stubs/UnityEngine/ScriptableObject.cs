@@ -1,0 +1,25 @@
+// Stand-in for Unity's ScriptableObject (UnityEngine): a data asset; CreateInstance sends Awake and
+// OnEnable as the engine does.
+using System;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+
+        public static ScriptableObject CreateInstance(Type type) {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Engine.OnAssetCreated(so);
+            return so;
+        }
+
+        public static ScriptableObject CreateInstance(string className) {
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies()) {
+                var t = asm.GetType(className);
+                if (t != null && typeof(ScriptableObject).IsAssignableFrom(t)) return CreateInstance(t);
+            }
+            return null;
+        }
+    }
+}

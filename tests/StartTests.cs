@@ -1,0 +1,38 @@
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests
+    {
+        // A new player: the log-in screen, "later", the slot machine that gives the first car,
+        // then the main screen. The log-in button asks Facebook, which never signs in.
+        [Fact]
+        public void NewPlayerGoesFromLogInThroughTheSlotMachineToTheMainScreen() {
+            var host = Play.Start(Play.NewDataFolder());
+            var view = Play.Do(host, "wait 1");
+            Assert.Contains("screen: AccountLogIn", view);
+            Assert.Contains("laterBtn", view);
+            Assert.Contains("screen: AccountLogIn", Play.Do(host, "tap loginBtn", "wait 2"));
+
+            view = Play.Do(host, "tap laterBtn");
+            Assert.Contains("screen: SlotMashine", view);
+            Assert.NotNull(PlayerProfile.instance.LastUnlockedCar);
+            view = Play.Do(host, "tap NextButton");
+            Assert.Contains("screen: MainScreen", view);
+            Assert.Contains("TapToPlayButton", view);
+            Assert.Contains("car " + PlayerProfile.instance.LastUnlockedCar, view);
+            Assert.Equal(GamePlay.State.WaitingPlayingGame, GamePlay.state);
+            Assert.NotNull(GamePlay.playerCar);
+        }
+
+        [Fact]
+        public void ReturningPlayerGoesStraightToTheMainScreen() {
+            var folder = Play.NewDataFolder();
+            Play.ToMainScreen(folder).Quit();
+            var host = Play.Start(folder);
+            var view = Play.Do(host, "wait 1", "tap laterBtn");
+            Assert.Contains("screen: MainScreen", view);
+            Assert.NotNull(GamePlay.playerCar);
+        }
+    }
+}
