@@ -51,6 +51,8 @@ namespace Host
                 Set(screen, "_showWidgetPause", (shows & Shows.Pause) != 0);
                 Set(screen, "_showWidgetOffer", (shows & Shows.Offer) != 0);
                 screen.screenAnimators.Add(Go("ScreenAnimator", go.transform, typeof(Animator)).GetComponent<Animator>());
+                Action<IScreen> setup;
+                if (ScreenSetup.TryGetValue(entry.Value.Key, out setup)) setup(screen);
                 FillUi(screen);
                 prefabs.Add(screen);
             }
@@ -109,6 +111,7 @@ namespace Host
             Go("WidgetOffer", root.transform).AddComponent<WidgetOffer>();
             Go("WidgetWarning", root.transform).AddComponent<WidgetWarning>();
 
+            foreach (var setup in WidgetSetup) setup(root);
             foreach (var w in root.GetComponentsInChildren<Widget>(true)) FillUi(w);
             return root;
         }

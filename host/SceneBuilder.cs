@@ -38,9 +38,33 @@ namespace Host
             Go("Rewards", null, typeof(PlayerFreeGift), typeof(PlayerRewardVideo), typeof(PlayerRateUs), typeof(OfferDonuts));
             BuildQuests();
             BuildCarCameras();
+            BuildRun();
+            BuildRoadEvents();
+            BuildWorld();
+            BuildGarage();
+            BuildStore();
+            BuildAfterRun();
+            BuildAchievementsAndFests();
+            BuildSocial();
+            BuildOptions();
             BuildScreens();
             Go("InitializationGame", null, typeof(InitializationGame));
         }
+
+        // Each area of the game adds its objects in a file of its own, and may register how its
+        // screens and widgets are set up before their empty UI fields are filled.
+        static partial void BuildRun();
+        static partial void BuildRoadEvents();
+        static partial void BuildWorld();
+        static partial void BuildGarage();
+        static partial void BuildStore();
+        static partial void BuildAfterRun();
+        static partial void BuildAchievementsAndFests();
+        static partial void BuildSocial();
+        static partial void BuildOptions();
+
+        private static readonly Dictionary<Type, Action<IScreen>> ScreenSetup = new Dictionary<Type, Action<IScreen>>();
+        private static readonly List<Action<GameObject>> WidgetSetup = new List<Action<GameObject>>();
 
         private static void BuildShaderLibrary() {
             var library = Go("ShaderLibrary", null, typeof(ShaderLibrary)).GetComponent<ShaderLibrary>();
