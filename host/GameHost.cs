@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
@@ -16,8 +17,16 @@ namespace Host
 
         public bool finished { get; private set; }
 
+        /// <summary>
+        /// The device's own acts that an area of the scene adds (by verb): each takes the rest of
+        /// the line and returns null when done, or what to print instead.
+        /// </summary>
+        public static readonly Dictionary<string, Func<string, string>> AreaCommands = new Dictionary<string, Func<string, string>>();
+
         public GameHost(HostOptions options) {
             Engine.Reset();
+            AreaCommands.Clear();
+            View.AreaLines.Clear();
             Application.s_PersistentDataPath = Path.GetFullPath(options.dataFolder);
             Debug.s_Quiet = true;
             Engine.printExceptions = options.printErrors;
@@ -63,7 +72,14 @@ namespace Host
                     Quit();
                     return "bye";
                 default:
-                    return "commands: tap NAME, swipe left|right|up|down, key escape, focus off|on, wait SECONDS, look, quit";
+                    Func<string, string> command;
+                    if (!AreaCommands.TryGetValue(parts[0], out command)) {
+                        return "commands: tap NAME, swipe left|right|up|down, key escape, focus off|on, wait SECONDS, look, quit, " + string.Join(", ", AreaCommands.Keys);
+                    }
+                    var error = command(arg);
+                    if (error != null) return error;
+                    Settle();
+                    break;
             }
             if (Engine.quitRequested) {
                 Quit();

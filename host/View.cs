@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
@@ -11,6 +12,9 @@ namespace Host
     /// </summary>
     public static class View
     {
+        /// <summary>More lines an area of the scene shows, such as an open device dialog; null shows nothing.</summary>
+        public static readonly List<Func<string>> AreaLines = new List<Func<string>>();
+
         public static string Render() {
             var sb = new StringBuilder();
             var controller = ScreenController.instance;
@@ -35,6 +39,10 @@ namespace Host
             var names = new List<string>();
             foreach (var w in widgets) names.Add(w.name);
             sb.Append("widgets: ").Append(string.Join(", ", names)).Append('\n');
+            foreach (var line in AreaLines) {
+                var text = line();
+                if (text != null) sb.Append(text).Append('\n');
+            }
             var profile = PlayerProfile.instance;
             sb.Append("status: ").Append(GamePlay.state).Append(GamePlay.isPaused ? " (paused)" : "")
                 .Append(" | score ").Append(GamePlay.score)
