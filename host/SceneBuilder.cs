@@ -20,6 +20,8 @@ namespace Host
         private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
         public static void Build() {
+            ScreenSetup.Clear();
+            WidgetSetup.Clear();
             var main = Go("Main Camera", null, typeof(Camera), typeof(PlayerCamera));
             main.tag = "MainCamera";
             uiCamera = Go("UI Camera", null, typeof(Camera)).GetComponent<Camera>();
@@ -63,7 +65,19 @@ namespace Host
         static partial void BuildSocial();
         static partial void BuildOptions();
 
-        private static readonly Dictionary<Type, Action<IScreen>> ScreenSetup = new Dictionary<Type, Action<IScreen>>();
+        private static readonly SetupTable ScreenSetup = new SetupTable();
+
+        // Setting a screen's setup adds to what other areas set for the same screen.
+        private class SetupTable : Dictionary<Type, Action<IScreen>>
+        {
+            public new Action<IScreen> this[Type screen] {
+                get { return base[screen]; }
+                set {
+                    Action<IScreen> before;
+                    base[screen] = TryGetValue(screen, out before) ? before + value : value;
+                }
+            }
+        }
         private static readonly List<Action<GameObject>> WidgetSetup = new List<Action<GameObject>>();
 
         private static void BuildShaderLibrary() {
