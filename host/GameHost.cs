@@ -29,11 +29,15 @@ namespace Host
             View.AreaLines.Clear();
             Application.s_PersistentDataPath = Path.GetFullPath(options.dataFolder);
             Debug.s_Quiet = true;
+            Application.s_InternetReachability = options.offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
             Engine.printExceptions = options.printErrors;
             GoogleAnalyticsV4.printToConsole = options.printAnalytics;
+            SceneBuilder.festDates = options.festDates;
             SceneBuilder.Build();
             Engine.Load();
             Engine.Step();
+            // The device gives the app its focus once it has started.
+            Engine.SendApplicationMessage("OnApplicationFocus", true);
         }
 
         public string Look() { return View.Render(); }

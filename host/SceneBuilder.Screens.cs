@@ -37,10 +37,14 @@ namespace Host
             return new KeyValuePair<string, KeyValuePair<Type, Shows>>(name, new KeyValuePair<Type, Shows>(type, shows));
         }
 
+        // The UI sits far from the road, so its colliders never meet the cars.
+        private static readonly Vector3 UiPlace = new Vector3(0f, 10000f, 0f);
+
         private static void BuildScreens() {
             var prefabs = new List<IScreen>();
             foreach (var entry in Screens) {
                 var go = Go(entry.Key, null, typeof(UIPanel));
+                go.transform.position = UiPlace;
                 var screen = (IScreen)go.AddComponent(entry.Value.Key);
                 var shows = entry.Value.Value;
                 Set(screen, "_enablePlayerCamera", (shows & Shows.PlayerCamera) != 0);
@@ -67,6 +71,7 @@ namespace Host
 
         private static GameObject BuildWidgets() {
             var root = Go(WidgetsName, null, typeof(Camera));
+            root.transform.position = UiPlace;
 
             var donut = Go("WidgetDonut", root.transform).AddComponent<WidgetDonut>();
             var tweener = Go("tweener", donut.transform).AddComponent<DonutsTweener>();

@@ -95,9 +95,11 @@ namespace Host
             }
         }
 
+        // The ground under the road: its collider object is named "bottom", as the player car
+        // looks for it.
         private static void BuildRoad() {
-            var ground = Go("bottom", null, typeof(BoxCollider));
-            var box = ground.GetComponent<BoxCollider>();
+            var ground = Go("Ground", null);
+            var box = Go("bottom", ground.transform, typeof(BoxCollider)).GetComponent<BoxCollider>();
             box.center = new Vector3(0f, -0.5f, 100f);
             box.size = new Vector3(20f, 1f, 200f);
             Engine.MarkPrefab(ground);
@@ -196,6 +198,7 @@ namespace Host
                         var child = type == typeof(Transform) ? Go(f.Name, component.transform) : Go(f.Name, component.transform, type);
                         var added = child.GetComponent(type);
                         if (added is UIButton || added is UIToggle) child.AddComponent<BoxCollider>();
+                        if (added is FormatLabel) Set(added, "format", "{0}");
                         f.SetValue(component, added);
                         if (added is MonoBehaviour) FillUi(added, depth + 1);
                     }

@@ -102,8 +102,8 @@ public class CarCameraUI : MonoBehaviour
     }
 
     /// <summary>
-    /// The carousel's entries in order: the items the screen adds, then the library's preview cars,
-    /// which keep the prefabs' names. Each entry is placed at the pivot and shown when added.
+    /// The carousel's entries in order: the items the screen adds, then the library's preview cars;
+    /// every entry keeps its prefab's name. Each entry is placed at the pivot and shown when added.
     /// </summary>
     public class CarList
     {
@@ -132,6 +132,7 @@ public class CarCameraUI : MonoBehaviour
                 return;
             }
             _items.Add(item);
+            item.name = item.name.Replace("(Clone)", string.Empty);
             _owner.PlaceAtPivot(item.transform);
             SetVisible(item, true);
         }

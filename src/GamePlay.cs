@@ -110,10 +110,7 @@ public class GamePlay : SingletonMonoBehaviour<GamePlay>
         }
 
         if (Road.instance) Road.instance.Reset();
-        if (RoadRenderer.instance) RoadRenderer.instance.Reset();
         if (EnvironmentManager.instance) EnvironmentManager.instance.Reset();
-        if (StaticSceneGenerator.instance) StaticSceneGenerator.instance.Reset();
-        if (LampPostGenerator.instance) LampPostGenerator.instance.Reset();
 
         score = 0;
         progress = 0f;
@@ -139,12 +136,16 @@ public class GamePlay : SingletonMonoBehaviour<GamePlay>
     }
 
     /// <summary>
-    /// The car spends its first frames Inactive, where it takes its cruise speed, then the game
-    /// waits for the tap.
+    /// The world along the road is rebuilt once the camera has followed the new car back to the
+    /// start; the car spends these first frames Inactive, where it takes its cruise speed, then the
+    /// game waits for the tap.
     /// </summary>
     private IEnumerator WaitCarReady()
     {
         yield return null;
+        if (RoadRenderer.instance) RoadRenderer.instance.Reset();
+        if (StaticSceneGenerator.instance) StaticSceneGenerator.instance.Reset();
+        if (LampPostGenerator.instance) LampPostGenerator.instance.Reset();
         yield return null;
         SetState(State.WaitingPlayingGame);
     }

@@ -51,6 +51,7 @@ public class LampPostGenerator : SingletonMonoBehaviour<LampPostGenerator> {
 			return;
 		}
 
+		_entries.ForEach(e => GameObjectPool.Destroy(e.inst));
 		_entries.Clear();
 		_nextSpawnPosition = 0;
 		_startOffset = 0;

@@ -183,7 +183,7 @@ public class ResultScreen : IScreen
 
         // FreeGift
         {
-            var timerTxt = freeGiftTimerGroup.GetComponentInChildren<FormatLabel>();
+            var timerTxt = freeGiftTimerGroup.GetComponentInChildren<FormatLabel>(true);
             bool needActive = (PlayerFreeGift.instance) && !PlayerFreeGift.instance.isEnableGift;
             freeGiftTimerGroup.SetActive(needActive);
             if (needActive)

@@ -30,6 +30,14 @@ namespace Tests
             return host;
         }
 
+        /// <summary>
+        /// Ends the run the way a player can at will: braking three times in a row brings the
+        /// penalty car, which rams the player's car.
+        /// </summary>
+        public static string Crash(GameHost host) {
+            return Do(host, "swipe down", "swipe down", "swipe down", "wait 6");
+        }
+
         public static string Do(GameHost host, params string[] commands) {
             string view = null;
             foreach (var c in commands) view = host.Execute(c);

@@ -96,7 +96,10 @@ namespace Tests
             var gifts = PlayerQuestGift.instance;
             var quest = gifts.currentQuest;
             Assert.IsType<PlayerQuestDistance>(quest);
-            Play.Do(host, "tap TapToPlayButton", "wait 20");
+            Play.Do(host, "tap TapToPlayButton");
+            // Shielded from the traffic, so the run lasts the quest's distance.
+            GamePlay.playerCar.SetInvulnarability(60f);
+            Play.Do(host, "wait 20");
             Assert.InRange(quest.progress, 150, 499);
             Assert.False(gifts.isEnableGift);
             Play.Do(host, "wait 30");

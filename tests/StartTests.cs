@@ -23,6 +23,7 @@ namespace Tests
             Assert.Contains("car " + PlayerProfile.instance.LastUnlockedCar, view);
             Assert.Equal(GamePlay.State.WaitingPlayingGame, GamePlay.state);
             Assert.NotNull(GamePlay.playerCar);
+            Assert.Empty(UnityEngine.Engine.exceptions);
         }
 
         [Fact]

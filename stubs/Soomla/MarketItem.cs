@@ -1,6 +1,5 @@
-// Stand-in for Soomla's MarketItem: a product id and its price, as the market would show it.
-using System.Globalization;
-
+// Stand-in for Soomla's MarketItem: a product id and its price; the market's own price fields stay
+// empty until SoomlaStore.Initialize fills them from the market's price list.
 namespace Soomla.Store
 {
     public class MarketItem
@@ -13,7 +12,7 @@ namespace Soomla.Store
             Price = price;
         }
 
-        public string MarketPriceAndCurrency { get { return "$" + Price.ToString("0.00", CultureInfo.InvariantCulture); } }
-        public long MarketPriceMicros { get { return (long)System.Math.Round(Price * 1000000); } }
+        public string MarketPriceAndCurrency;
+        public long MarketPriceMicros;
     }
 }

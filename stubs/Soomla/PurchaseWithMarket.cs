@@ -1,5 +1,6 @@
-// Stand-in for Soomla's PurchaseWithMarket: billing stand-in; a market purchase is never paid
-// here, so Buy ends it cancelled (only SoomlaStore.CompletePurchaseForTest makes one pay).
+// Stand-in for Soomla's PurchaseWithMarket: billing stand-in; Buy opens the market's purchase
+// sheet, which the player leaves unpaid, so it ends cancelled (only SoomlaStore.CompletePurchaseForTest
+// makes one pay).
 namespace Soomla.Store
 {
     public class PurchaseWithMarket : PurchaseType
@@ -8,6 +9,6 @@ namespace Soomla.Store
 
         public PurchaseWithMarket(string productId, double price) { MarketItem = new MarketItem(productId, price); }
 
-        public override void Buy(string payload) { StoreEvents.RaiseMarketPurchaseCancelled(AssociatedItem); }
+        public override void Buy(string payload) { SoomlaStore.OpenPurchaseSheet(AssociatedItem); }
     }
 }

@@ -42,6 +42,10 @@ namespace UnityEngine
 
         /// <summary>Drops every object and starts a new scene in building mode.</summary>
         public static void Reset() {
+            // The old scene unloads: its live objects are disabled and destroyed as by the engine.
+            foreach (var go in s_Objects.ToArray()) {
+                if (!go.m_Destroyed && go.m_Live && go.transform.parent == null) DestroyNow(go);
+            }
             foreach (var go in s_Objects) {
                 foreach (var c in go.m_Components) c.m_Destroyed = true;
                 go.m_Destroyed = true;
@@ -98,7 +102,9 @@ namespace UnityEngine
 
         /// <summary>Every live object that is not destroyed, in creation order.</summary>
         public static IEnumerable<GameObject> LiveObjects() {
-            foreach (var go in s_Objects.ToArray()) {
+            var objects = s_Objects;
+            for (int i = 0; i < objects.Count; i++) {
+                var go = objects[i];
                 if (go.m_Live && !go.m_Destroyed) yield return go;
             }
         }
@@ -142,6 +148,11 @@ namespace UnityEngine
             Animator.UpdateAll(Time.s_DeltaTime);
             AudioSource.UpdateAll(Time.s_DeltaTime);
             CallAll("LateUpdate");
+            try {
+                Camera.PreCullAll();
+            } catch (Exception e) {
+                ReportException(e);
+            }
             Coroutines.Resume(WaitKind.EndOfFrame);
             ProcessDestroys();
             Input.EndFrame();

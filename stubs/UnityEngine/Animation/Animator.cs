@@ -2,7 +2,8 @@
 // Every state counts as finished at once (normalizedTime 1, not in transition) unless its
 // controller, given by the host, lists states: then a changed parameter enters the first listed
 // state whose condition it meets, the state runs for its length (scaled or unscaled time), and at
-// its end sends its animation event to the object and moves on to its next state.
+// its end sends its animation event to the object and moves on to its next state. With
+// applyRootMotion, a state's motion moves the object as the clip's root motion would.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -17,6 +18,7 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
         public AnimatorUpdateMode updateMode;
+        public bool applyRootMotion;
 
         [NonSerialized] private Dictionary<string, object> m_Values = new Dictionary<string, object>();
         [NonSerialized] private HashSet<string> m_Triggers = new HashSet<string>();
@@ -151,7 +153,12 @@ namespace UnityEngine
                 }
             }
             m_Changed.Clear();
+            float before = m_StateTime;
             m_StateTime += dt * speed;
+            if (applyRootMotion && m_State != null && m_State.length > 0f) {
+                float moved = Mathf.Min(m_StateTime, m_State.length) - Mathf.Min(before, m_State.length);
+                transform.position += transform.rotation * (m_State.motion * (moved / m_State.length));
+            }
             // A state that ends sends its event and may move on; the loop ends on a state that has
             // not ended or has no next state.
             for (int guard = 0; guard < 16 && m_State != null && !m_EndSent && m_StateTime >= m_State.length; guard++) {

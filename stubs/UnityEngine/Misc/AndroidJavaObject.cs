@@ -1,7 +1,8 @@
 // Stand-in for Unity's AndroidJavaObject (UnityEngine): a Java object on a device that is not
 // there. Calls never throw and return their type's default, except that a Java object result is a
-// new stand-in for that object; every Call/CallStatic is recorded in s_Calls so the host can show
-// and answer what the game hands to Java; runOnUiThread runs its runnable at once.
+// new stand-in for that object; every Call/CallStatic is recorded in s_Calls with its result, so
+// the host can show and answer what the game hands to Java (such as the dialog create() built);
+// runOnUiThread runs its runnable at once.
 using System;
 using System.Collections.Generic;
 
@@ -27,23 +28,23 @@ namespace UnityEngine
         }
 
         public T Call<T>(string methodName, params object[] args) {
-            Record(methodName, args);
-            return Result<T>(methodName + "()");
+            return Record(methodName, args).Returns(Result<T>(methodName + "()"));
         }
 
         public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
 
         public T CallStatic<T>(string methodName, params object[] args) {
-            Record(methodName, args);
-            return Result<T>(methodName + "()");
+            return Record(methodName, args).Returns(Result<T>(methodName + "()"));
         }
 
         public T GetStatic<T>(string fieldName) { return Result<T>(fieldName); }
 
         public void Dispose() { }
 
-        private void Record(string methodName, object[] args) {
-            s_Calls.Add(new AndroidJavaCall(this, methodName, args ?? new object[0]));
+        private AndroidJavaCall Record(string methodName, object[] args) {
+            var call = new AndroidJavaCall(this, methodName, args ?? new object[0]);
+            s_Calls.Add(call);
+            return call;
         }
 
         // A Java object result stands for "member of this class", e.g. "...UnityPlayer.currentActivity".

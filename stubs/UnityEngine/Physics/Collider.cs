@@ -9,6 +9,8 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
 
+        public Collider() { Physics.s_Colliders.Add(this); }
+
         public Rigidbody attachedRigidbody {
             get {
                 for (var t = transform; t != null; t = t.parent) {

@@ -12,29 +12,27 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         private static HashSet<long> s_Touching = new HashSet<long>();
+        internal static List<Collider> s_Colliders = new List<Collider>();
+        internal static List<Rigidbody> s_Bodies = new List<Rigidbody>();
 
         internal static void ResetState() {
             s_Touching = new HashSet<long>();
+            s_Colliders = new List<Collider>();
+            s_Bodies = new List<Rigidbody>();
             gravity = new Vector3(0f, -9.81f, 0f);
         }
 
+        private static bool IsLive(Component c) { return !c.m_Destroyed && c.gameObject != null && c.gameObject.m_Live && c.gameObject.activeInHierarchy; }
+
         private static List<Collider> ActiveColliders() {
-            var list = new List<Collider>();
-            foreach (var go in Engine.LiveObjects()) {
-                if (!go.activeInHierarchy) continue;
-                foreach (var c in go.m_Components) {
-                    var col = c as Collider;
-                    if (col != null && col.enabled && !col.m_Destroyed) list.Add(col);
-                }
-            }
-            return list;
+            s_Colliders.RemoveAll(c => c.m_Destroyed);
+            return s_Colliders.FindAll(c => c.enabled && IsLive(c));
         }
 
         internal static void Step(float dt) {
-            foreach (var go in Engine.LiveObjects()) {
-                if (!go.activeInHierarchy) continue;
-                var rb = go.GetComponent<Rigidbody>();
-                if (rb != null) rb.Integrate(dt);
+            s_Bodies.RemoveAll(b => b.m_Destroyed);
+            foreach (var rb in s_Bodies.ToArray()) {
+                if (IsLive(rb)) rb.Integrate(dt);
             }
             var colliders = ActiveColliders();
             var bodies = new Rigidbody[colliders.Count];
@@ -43,12 +41,14 @@ namespace UnityEngine
                 bodies[i] = colliders[i].attachedRigidbody;
                 boxes[i] = colliders[i].WorldBounds();
             }
+            RestOnGround(colliders, bodies, boxes);
             var touching = new HashSet<long>();
             for (int i = 0; i < colliders.Count; i++) {
-                for (int j = i + 1; j < colliders.Count; j++) {
+                if (bodies[i] == null) continue;
+                for (int j = 0; j < colliders.Count; j++) {
                     var a = colliders[i];
                     var b = colliders[j];
-                    if (bodies[i] == null && bodies[j] == null) continue;
+                    if (i == j || (bodies[j] != null && j < i)) continue;
                     if (bodies[i] != null && bodies[i] == bodies[j]) continue;
                     if (!bodies[i].detectCollisionsOrNull() || !bodies[j].detectCollisionsOrNull()) continue;
                     if (!boxes[i].Intersects(boxes[j])) continue;
@@ -65,6 +65,26 @@ namespace UnityEngine
                 }
             }
             s_Touching = touching;
+        }
+
+        // The one contact response here: a moving body that sinks into a collider with no body
+        // of its own (the ground) from above is lifted onto it and stops falling.
+        private static void RestOnGround(List<Collider> colliders, Rigidbody[] bodies, Bounds[] boxes) {
+            for (int i = 0; i < colliders.Count; i++) {
+                var body = bodies[i];
+                if (body == null || body.isKinematic || colliders[i].isTrigger) continue;
+                for (int j = 0; j < colliders.Count; j++) {
+                    if (bodies[j] != null || colliders[j].isTrigger || !boxes[i].Intersects(boxes[j])) continue;
+                    float lift = boxes[j].max.y - boxes[i].min.y;
+                    var overlap = Vector3.Min(boxes[i].max, boxes[j].max) - Vector3.Max(boxes[i].min, boxes[j].min);
+                    if (lift <= 0f || boxes[i].center.y < boxes[j].max.y || lift > overlap.x || lift > overlap.z) continue;
+                    body.transform.position += Vector3.up * lift;
+                    if (body.velocity.y < 0f) body.velocity = new Vector3(body.velocity.x, 0f, body.velocity.z);
+                    for (int k = 0; k < colliders.Count; k++) {
+                        if (bodies[k] == body) boxes[k] = colliders[k].WorldBounds();
+                    }
+                }
+            }
         }
 
         private static bool detectCollisionsOrNull(this Rigidbody rb) { return rb == null || rb.detectCollisions; }

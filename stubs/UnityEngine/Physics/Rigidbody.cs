@@ -19,6 +19,8 @@ namespace UnityEngine
         public Vector3 centerOfMass;
         public RigidbodyInterpolation interpolation;
 
+        public Rigidbody() { Physics.s_Bodies.Add(this); }
+
         public Vector3 position {
             get { return transform.position; }
             set { transform.position = value; }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Camera (UnityEngine): keeps its settings and does the real projection math; Render draws nothing.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -20,11 +21,24 @@ namespace UnityEngine
         private Matrix4x4 m_Projection;
 
         // The first enabled camera on an active object tagged "MainCamera".
+        private static List<Camera> s_All = new List<Camera>();
+
+        public Camera() { s_All.Add(this); }
+
+        // Each frame every active camera is about to draw, so its pre-cull callback runs.
+        internal static void PreCullAll() {
+            foreach (var cam in s_All.ToArray()) {
+                var go = cam.gameObject;
+                if (!cam.m_Destroyed && cam.enabled && go != null && go.m_Live && go.activeInHierarchy && onPreCull != null) onPreCull(cam);
+            }
+        }
+
         public static Camera main {
             get {
-                foreach (var o in Engine.FindObjects(typeof(Camera))) {
-                    var cam = (Camera)o;
-                    if (cam.enabled && cam.CompareTag("MainCamera")) return cam;
+                s_All.RemoveAll(c => c.m_Destroyed);
+                foreach (var cam in s_All) {
+                    var go = cam.gameObject;
+                    if (cam.enabled && go != null && go.m_Live && go.activeInHierarchy && go.CompareTag("MainCamera")) return cam;
                 }
                 return null;
             }

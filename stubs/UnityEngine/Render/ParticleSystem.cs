@@ -3,6 +3,8 @@ using System;
 
 namespace UnityEngine
 {
+    // As in the engine, a particle system always comes with its renderer.
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
         public struct Particle
