@@ -111,6 +111,19 @@ namespace Tests
             Assert.Equal(0, GamePlay.score);
         }
 
+        // A screen button opens its screen; the back widget and the back key return to the
+        // screen that opened it.
+        [Fact]
+        public void ScreenButtonsOpenScreensAndBackReturns() {
+            var host = Play.ToMainScreen();
+            var view = Play.Do(host, "tap OptionsButton");
+            Assert.Contains("screen: Options", view);
+            Assert.Contains("WidgetBackButton", view);
+            Assert.Contains("screen: MainScreen", Play.Do(host, "tap _button"));
+            Play.Do(host, "tap GarageButton");
+            Assert.Contains("screen: MainScreen", Play.Do(host, "key escape"));
+        }
+
         [Fact]
         public void LosingFocusPausesTheRunAndTheCountdownResumesIt() {
             var host = Running();
