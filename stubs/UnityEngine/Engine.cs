@@ -15,9 +15,7 @@ namespace UnityEngine
         private static List<ScriptableObject> s_Assets = new List<ScriptableObject>();
         private static List<MonoBehaviour> s_StartQueue = new List<MonoBehaviour>();
         private static List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
-        private static List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         private static bool s_Building = true;
-        private static int s_Order;
         private static float s_FixedAccumulator;
 
         /// <summary>Length of one frame in seconds of unscaled time.</summary>
@@ -31,14 +29,6 @@ namespace UnityEngine
 
         /// <summary>Set by Application.Quit.</summary>
         public static bool quitRequested { get; internal set; }
-
-        private class InvokeEntry
-        {
-            public MonoBehaviour target;
-            public string method;
-            public float time;
-            public float repeat;
-        }
 
         /// <summary>Drops every object and starts a new scene in building mode.</summary>
         public static void Reset() {
@@ -56,7 +46,6 @@ namespace UnityEngine
             s_Assets = new List<ScriptableObject>();
             s_StartQueue = new List<MonoBehaviour>();
             s_DestroyQueue = new List<KeyValuePair<Object, float>>();
-            s_Invokes = new List<InvokeEntry>();
             s_Building = true;
             s_FixedAccumulator = 0f;
             quitRequested = false;
@@ -97,8 +86,6 @@ namespace UnityEngine
                 if (root.activeInHierarchy) ActivateTree(root);
             }
         }
-
-        public static bool isBuilding { get { return s_Building; } }
 
         /// <summary>Every live object that is not destroyed, in creation order.</summary>
         public static IEnumerable<GameObject> LiveObjects() {
@@ -144,7 +131,6 @@ namespace UnityEngine
             RunStarts();
             CallAll("Update");
             Coroutines.Resume(WaitKind.NextFrame);
-            RunInvokes();
             Animator.UpdateAll(Time.s_DeltaTime);
             AudioSource.UpdateAll(Time.s_DeltaTime);
             CallAll("LateUpdate");
@@ -165,8 +151,6 @@ namespace UnityEngine
                 if (!mb.m_Destroyed && mb.gameObject.activeInHierarchy) Messages.Call(mb, message, arg);
             }
         }
-
-        internal static int NextOrder() { return s_Order++; }
 
         internal static void ReportException(Exception e) {
             exceptions.Add(e);
@@ -290,31 +274,6 @@ namespace UnityEngine
                 if (mb.m_Destroyed || !mb.m_Started || !mb.m_Enabled || !mb.gameObject.activeInHierarchy) continue;
                 var m = Messages.Find(mb.GetType(), message);
                 if (m != null) Messages.Invoke(mb, m, null);
-            }
-        }
-
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat) {
-            s_Invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour target, string method) {
-            s_Invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method) {
-            return s_Invokes.Exists(i => i.target == (object)target && i.method == method);
-        }
-
-        private static void RunInvokes() {
-            foreach (var i in s_Invokes.ToArray()) {
-                if (i.target.m_Destroyed) {
-                    s_Invokes.Remove(i);
-                    continue;
-                }
-                if (Time.time < i.time - 1e-5f) continue;
-                if (i.repeat > 0f) i.time += i.repeat;
-                else s_Invokes.Remove(i);
-                Messages.Call(i.target, i.method);
             }
         }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
         // Only live objects get messages: prefabs and objects still being built or cloned do not.
         [NonSerialized] internal bool m_Live;
         [NonSerialized] internal bool m_IsPrefab;
-        [NonSerialized] internal readonly int m_Order;
         private Transform m_Transform;
 
         public string tag = "Untagged";
@@ -22,7 +21,6 @@ namespace UnityEngine
 
         public GameObject(string name) {
             this.name = name;
-            m_Order = Engine.NextOrder();
             m_Transform = new Transform();
             m_Transform.Attach(this);
             m_Components.Add(m_Transform);
@@ -35,7 +33,6 @@ namespace UnityEngine
 
         internal GameObject(string name, bool live) {
             this.name = name;
-            m_Order = Engine.NextOrder();
             m_Transform = new Transform();
             m_Transform.Attach(this);
             m_Components.Add(m_Transform);
@@ -219,21 +216,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag) {
-            foreach (var go in Engine.LiveObjects()) {
-                if (go.activeInHierarchy && go.tag == tag) return go;
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) {
-            var list = new List<GameObject>();
-            foreach (var go in Engine.LiveObjects()) {
-                if (go.activeInHierarchy && go.tag == tag) list.Add(go);
-            }
-            return list.ToArray();
         }
     }
 

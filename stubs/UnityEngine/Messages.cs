@@ -25,8 +25,6 @@ namespace UnityEngine
             return found;
         }
 
-        public static bool Has(object target, string name) { return Find(target.GetType(), name) != null; }
-
         // Calls the message if the target has it; a returned IEnumerator runs as a coroutine.
         public static bool Call(object target, string name, object arg = null) {
             var m = Find(target.GetType(), name);

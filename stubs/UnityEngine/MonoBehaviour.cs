@@ -1,4 +1,4 @@
-// Stand-in for Unity's MonoBehaviour (UnityEngine): script base with coroutines and Invoke, run by
+// Stand-in for Unity's MonoBehaviour (UnityEngine): script base with coroutines, run by
 // the stand-in's Engine.
 using System;
 using System.Collections;
@@ -13,8 +13,6 @@ namespace UnityEngine
         [NonSerialized] internal bool m_OnEnableCalled;
         [NonSerialized] internal bool m_Started;
         [NonSerialized] internal bool m_StartQueued;
-
-        public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
 
@@ -31,8 +29,6 @@ namespace UnityEngine
             return routine == null ? null : Coroutines.Start(this, routine, methodName);
         }
 
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
         public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
 
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine); }
@@ -40,16 +36,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
 
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
-
-        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

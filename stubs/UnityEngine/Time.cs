@@ -13,11 +13,8 @@ namespace UnityEngine
         public static float deltaTime { get { return s_InFixedUpdate ? fixedDeltaTime : s_DeltaTime; } }
         public static float unscaledTime { get { return s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-        public static float fixedTime { get { return s_FixedTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-        public static float timeSinceLevelLoad { get { return s_Time; } }
         public static int frameCount { get { return s_FrameCount; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
 

@@ -93,24 +93,7 @@ namespace UnityEngine
             m_Parent = null;
         }
 
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) {
-            position = p;
-            rotation = r;
-        }
-
         public Transform GetChild(int index) { return m_Children[index]; }
-
-        public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
-
-        public void SetSiblingIndex(int index) {
-            if (m_Parent == null) return;
-            m_Parent.m_Children.Remove(this);
-            m_Parent.m_Children.Insert(Math.Max(0, Math.Min(index, m_Parent.m_Children.Count)), this);
-        }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public Transform Find(string n) {
             var t = this;
@@ -126,17 +109,6 @@ namespace UnityEngine
         }
 
         public Transform FindChild(string n) { return Find(n); }
-
-        public bool IsChildOf(Transform p) {
-            for (var t = this; t != null; t = t.m_Parent) {
-                if (t == p) return true;
-            }
-            return false;
-        }
-
-        public void DetachChildren() {
-            foreach (var c in m_Children.ToArray()) c.SetParent(null, true);
-        }
 
         public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 
@@ -166,12 +138,6 @@ namespace UnityEngine
             var q = Quaternion.AngleAxis(angle, axis);
             if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
             else rotation = q * rotation;
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
         }
 
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }

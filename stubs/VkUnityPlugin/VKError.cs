@@ -4,6 +4,5 @@ namespace com.playGenesis.VkUnityPlugin
     public class VKError
     {
         public string error_msg;
-        public int error_code;
     }
 }

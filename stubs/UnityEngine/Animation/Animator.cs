@@ -74,8 +74,6 @@ namespace UnityEngine
             }
         }
 
-        public int parameterCount { get { return parameters.Length; } }
-
         private void Set(string name, object value) {
             object old;
             if (m_Values.TryGetValue(name, out old) && Equals(old, value)) return;
@@ -187,8 +185,6 @@ namespace UnityEngine
             m_StateTime = 0f;
             m_EndSent = false;
         }
-
-        public string currentStateName { get { return m_State != null ? m_State.name : null; } }
     }
 
     public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }

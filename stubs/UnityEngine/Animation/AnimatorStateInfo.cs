@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public float normalizedTime { get { return m_NormalizedTime; } }
         public float length { get { return m_Length; } }
-        public int shortNameHash { get { return m_Name == null ? 0 : Animator.StringToHash(m_Name); } }
 
         public bool IsName(string name) { return m_Name != null && m_Name == name; }
     }

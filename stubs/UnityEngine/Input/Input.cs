@@ -7,42 +7,28 @@ namespace UnityEngine
     public static class Input
     {
         private static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
         private static List<Touch> s_Touches = new List<Touch>();
 
         internal static void ResetState() {
             s_Down = new HashSet<KeyCode>();
-            s_Held = new HashSet<KeyCode>();
-            s_Up = new HashSet<KeyCode>();
             s_Touches = new List<Touch>();
         }
 
-        /// <summary>Host-facing: the key goes down in the next frame and up in the frame after.</summary>
-        public static void PressKey(KeyCode key) {
-            s_Down.Add(key);
-            s_Held.Add(key);
-        }
+        /// <summary>Host-facing: the key goes down in the next frame.</summary>
+        public static void PressKey(KeyCode key) { s_Down.Add(key); }
 
         /// <summary>Host-facing: the touches the next frame reports.</summary>
         public static void SetTouches(params Touch[] touches) { s_Touches = new List<Touch>(touches); }
 
         internal static void EndFrame() {
-            foreach (var k in s_Up) s_Held.Remove(k);
-            s_Up = new HashSet<KeyCode>(s_Down);
             s_Down.Clear();
             s_Touches.Clear();
         }
 
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key) && !s_Down.Contains(key); }
 
         public static int touchCount { get { return s_Touches.Count; } }
-        public static Touch[] touches { get { return s_Touches.ToArray(); } }
         public static Touch GetTouch(int index) { return s_Touches[index]; }
-        public static bool touchSupported { get { return true; } }
-        public static bool multiTouchEnabled { get; set; }
     }
 
     public struct Touch

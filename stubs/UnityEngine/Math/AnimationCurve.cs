@@ -31,21 +31,6 @@ namespace UnityEngine
 
         public int length { get { return m_Keys.Length; } }
 
-        // Inserts in time order with smooth tangents; -1 if a key already sits at that time.
-        public int AddKey(float time, float value)
-        {
-            int index = 0;
-            while (index < m_Keys.Length && m_Keys[index].time < time) index++;
-            if (index < m_Keys.Length && m_Keys[index].time == time) return -1;
-            Keyframe[] next = new Keyframe[m_Keys.Length + 1];
-            Array.Copy(m_Keys, 0, next, 0, index);
-            Array.Copy(m_Keys, index, next, index + 1, m_Keys.Length - index);
-            next[index] = new Keyframe(time, value);
-            m_Keys = next;
-            SmoothTangents(index);
-            return index;
-        }
-
         private void SmoothTangents(int i)
         {
             int n = m_Keys.Length;
@@ -94,14 +79,5 @@ namespace UnityEngine
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
         }
 
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
-        }
     }
 }

@@ -113,7 +113,7 @@ namespace UnityEngine
             return new Collision {
                 m_Collider = other,
                 m_RelativeVelocity = selfVelocity - otherVelocity,
-                m_Contacts = new[] { new ContactPoint { m_Point = (min + max) * 0.5f, m_Normal = normal, m_ThisCollider = self, m_OtherCollider = other } }
+                m_Contacts = new[] { new ContactPoint { m_Point = (min + max) * 0.5f, m_Normal = normal, m_ThisCollider = self } }
             };
         }
 

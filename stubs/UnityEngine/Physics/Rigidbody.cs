@@ -17,7 +17,6 @@ namespace UnityEngine
         public bool detectCollisions = true;
         public RigidbodyConstraints constraints;
         public Vector3 centerOfMass;
-        public RigidbodyInterpolation interpolation;
 
         public Rigidbody() { Physics.s_Bodies.Add(this); }
 
@@ -35,15 +34,9 @@ namespace UnityEngine
 
         public void MovePosition(Vector3 p) { transform.position = p; }
 
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
-
         public void ResetCenterOfMass() { centerOfMass = Vector3.zero; }
 
         public void ResetInertiaTensor() { }
-
-        public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-
-        public void WakeUp() { }
 
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 
@@ -75,11 +68,6 @@ namespace UnityEngine
             if (explosionRadius > 0f && dist > explosionRadius) return;
             float falloff = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
             AddForce((dist > 0f ? dir / dist : Vector3.up) * explosionForce * falloff, mode);
-        }
-
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) {
-            if (isKinematic) return;
-            angularVelocity += mode == ForceMode.VelocityChange || mode == ForceMode.Impulse ? torque : torque * Time.fixedDeltaTime;
         }
 
         internal void Integrate(float dt) {
@@ -121,6 +109,4 @@ namespace UnityEngine
     }
 
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
 }

@@ -32,19 +32,6 @@ namespace UnityEngine
             foreach (var child in GetComponentsInChildren<ParticleSystem>(true)) child.m_Playing = playing;
         }
 
-        // Adds count particles, each with startLifetime.
-        public void Emit(int count) {
-            int old = m_Particles.Length;
-            Array.Resize(ref m_Particles, old + Math.Max(0, count));
-            for (int i = old; i < m_Particles.Length; i++) m_Particles[i].lifetime = startLifetime;
-        }
-
-        public void Clear(bool withChildren = true) {
-            m_Particles = new Particle[0];
-            if (!withChildren) return;
-            foreach (var child in GetComponentsInChildren<ParticleSystem>(true)) child.m_Particles = new Particle[0];
-        }
-
         public int GetParticles(Particle[] particles) {
             int n = Math.Min(particles.Length, m_Particles.Length);
             Array.Copy(m_Particles, particles, n);
