@@ -124,9 +124,9 @@ namespace Host
             }
             Input.SetTouches(new Touch { position = center, phase = TouchPhase.Began });
             Engine.Step();
-            Input.SetTouches(new Touch { position = center + delta * 0.5f, deltaPosition = delta * 0.5f, phase = TouchPhase.Moved });
+            Input.SetTouches(new Touch { position = center + delta * 0.5f, phase = TouchPhase.Moved });
             Engine.Step();
-            Input.SetTouches(new Touch { position = center + delta, deltaPosition = delta * 0.5f, phase = TouchPhase.Ended });
+            Input.SetTouches(new Touch { position = center + delta, phase = TouchPhase.Ended });
             Engine.Step();
             return true;
         }

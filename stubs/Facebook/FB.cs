@@ -1,6 +1,5 @@
 // Stand-in for the Facebook SDK's FB: sign-in stand-in. It initialises at once and is never logged
-// in; log-in, Graph calls and invites call back at once with an error; app events are recorded in
-// loggedAppEvents.
+// in; log-in, Graph calls and invites call back at once with an error; app events go nowhere.
 using System;
 using System.Collections.Generic;
 
@@ -8,8 +7,6 @@ namespace Facebook.Unity
 {
     public static class FB
     {
-        public static readonly List<KeyValuePair<string, float?>> loggedAppEvents = new List<KeyValuePair<string, float?>>();
-
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return false; } }
         public static string AppId { get { return "000000000000000"; } }
@@ -31,9 +28,7 @@ namespace Facebook.Unity
             if (callback != null) callback(new FailedResult());
         }
 
-        public static void LogAppEvent(string logEvent, float? valueToSum = null) {
-            loggedAppEvents.Add(new KeyValuePair<string, float?>(logEvent, valueToSum));
-        }
+        public static void LogAppEvent(string logEvent, float? valueToSum = null) { }
 
         public static class Mobile
         {

@@ -1,5 +1,5 @@
 // Part of the Facebook sign-in stand-in: the answer to every log-in, Graph call and invite (not
-// signed in, cancelled, no data).
+// signed in, no data).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,7 +10,6 @@ namespace Facebook.Unity
         public string Error { get { return "not signed in"; } }
         public string RawResult { get { return ""; } }
         public IDictionary<string, object> ResultDictionary { get { return null; } }
-        public bool Cancelled { get { return true; } }
         public Texture2D Texture { get { return null; } }
     }
 }

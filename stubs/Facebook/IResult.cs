@@ -8,6 +8,5 @@ namespace Facebook.Unity
         string Error { get; }
         string RawResult { get; }
         IDictionary<string, object> ResultDictionary { get; }
-        bool Cancelled { get; }
     }
 }

@@ -1,13 +1,10 @@
-// Stand-in for the GoogleAnalyticsV4 component: analytics stand-in. It keeps one line per call in
-// the static list logged (and prints it to standard output when printToConsole is set); nothing is
-// sent.
+// Stand-in for the GoogleAnalyticsV4 component: analytics stand-in. It prints one line per call to
+// standard output when printToConsole is set; nothing is sent.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class GoogleAnalyticsV4 : MonoBehaviour
 {
-    public static readonly List<string> logged = new List<string>();
     public static bool printToConsole;
 
     public string bundleVersion;
@@ -27,7 +24,6 @@ public class GoogleAnalyticsV4 : MonoBehaviour
     public void StopSession() { Log("session stop"); }
 
     private static void Log(string line) {
-        logged.Add(line);
         if (printToConsole) Console.WriteLine("[analytics] " + line);
     }
 }

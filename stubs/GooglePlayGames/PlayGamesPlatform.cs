@@ -35,8 +35,6 @@ namespace GooglePlayGames
 
         public void Authenticate(Action<bool> callback, bool silent) { callback(false); }
 
-        public void Authenticate(ILocalUser user, Action<bool> callback) { callback(false); }
-
         public bool IsAuthenticated() { return false; }
 
         public string GetUserId() { return ""; }

@@ -13,7 +13,6 @@ public abstract class UITweener : MonoBehaviour {
     private float mFactor;
 
     public float tweenFactor {
-        get { return mFactor; }
         set { mFactor = Mathf.Clamp01(value); }
     }
 

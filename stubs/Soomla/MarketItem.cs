@@ -1,15 +1,13 @@
-// Stand-in for Soomla's MarketItem: a product id and its price; the market's own price fields stay
-// empty until SoomlaStore.Initialize fills them from the market's price list.
+// Stand-in for Soomla's MarketItem: a product id; the market's own price fields stay empty until
+// SoomlaStore.Initialize fills them from the market's price list.
 namespace Soomla.Store
 {
     public class MarketItem
     {
         public string ProductId;
-        public double Price;
 
         public MarketItem(string productId, double price) {
             ProductId = productId;
-            Price = price;
         }
 
         public string MarketPriceAndCurrency;

@@ -3,13 +3,9 @@ namespace UTNotifications
 {
     public class ReceivedNotification
     {
-        public readonly string title;
-        public readonly string text;
         public readonly int id;
 
-        public ReceivedNotification(string title, string text, int id) {
-            this.title = title;
-            this.text = text;
+        public ReceivedNotification(int id) {
             this.id = id;
         }
     }

@@ -8,15 +8,13 @@ namespace UTNotifications
         public readonly string text;
         public readonly int triggerInSeconds;
         public readonly int intervalSeconds;
-        public readonly string profile;
 
-        public ScheduledNotification(int id, string title, string text, int triggerInSeconds, int intervalSeconds, string profile) {
+        public ScheduledNotification(int id, string title, string text, int triggerInSeconds, int intervalSeconds) {
             this.id = id;
             this.title = title;
             this.text = text;
             this.triggerInSeconds = triggerInSeconds;
             this.intervalSeconds = intervalSeconds;
-            this.profile = profile;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
+            var c = new Coroutine { m_Owner = owner, m_MethodName = methodName };
             c.m_Stack.Push(routine);
             s_All.Add(c);
             Step(c);
@@ -28,12 +28,6 @@ namespace UnityEngine
 
         public static void Stop(MonoBehaviour owner, Coroutine c) {
             if (c != null && c.m_Owner == owner) Finish(c);
-        }
-
-        public static void Stop(MonoBehaviour owner, IEnumerator routine) {
-            foreach (var c in s_All.ToArray()) {
-                if (c.m_Owner == owner && c.m_Root == routine) Finish(c);
-            }
         }
 
         // By name, only the coroutines started by name stop.

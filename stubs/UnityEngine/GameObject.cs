@@ -89,30 +89,15 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type) {
-            foreach (var c in m_Components) {
-                if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>() {
             var list = new List<T>();
             Collect(typeof(T), false, true, list);
             return list.ToArray();
         }
 
-        public Component[] GetComponents(Type type) {
-            var list = new List<Component>();
-            Collect(type, false, true, list);
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
         public Component GetComponentInChildren(Type type, bool includeInactive) {
             var list = new List<Component>();
@@ -128,12 +113,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) {
-            var list = new List<Component>();
-            Collect(type, true, includeInactive, list);
-            return list.ToArray();
-        }
-
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
         public Component GetComponentInParent(Type type) {
@@ -143,15 +122,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return null;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) {
-            var list = new List<T>();
-            for (var t = m_Transform; t != null; t = t.parent) {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                t.gameObject.Collect(typeof(T), false, true, list);
-            }
-            return list.ToArray();
         }
 
         // Depth first, this object first; inactive children are skipped unless includeInactive.
@@ -166,8 +136,6 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
@@ -180,10 +148,6 @@ namespace UnityEngine
         }
 
         public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) {
             var all = new List<GameObject>();

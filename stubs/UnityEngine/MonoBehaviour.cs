@@ -29,8 +29,6 @@ namespace UnityEngine
             return routine == null ? null : Coroutines.Start(this, routine, methodName);
         }
 
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
-
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine); }
 
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }

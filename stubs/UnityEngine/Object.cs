@@ -44,29 +44,7 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
-        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-            return Cloner.Clone(original, null, false, new Pose(position, rotation));
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) {
-            return Cloner.Clone(original, parent, false, new Pose(position, rotation));
-        }
-
-        public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null); }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) {
-            return Cloner.Clone(original, parent, instantiateInWorldSpace, null);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, null); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
-            return (T)Cloner.Clone(original, null, false, new Pose(position, rotation));
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, null); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
@@ -95,19 +73,6 @@ namespace UnityEngine
             var list = new List<T>();
             foreach (var o in Engine.FindObjects(typeof(T))) list.Add((T)o);
             return list.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindObjects(type)).ToArray(); }
-    }
-
-    internal struct Pose
-    {
-        public Vector3 position;
-        public Quaternion rotation;
-
-        public Pose(Vector3 position, Quaternion rotation) {
-            this.position = position;
-            this.rotation = rotation;
         }
     }
 

@@ -13,13 +13,5 @@ namespace UnityEngine
             Engine.OnAssetCreated(so);
             return so;
         }
-
-        public static ScriptableObject CreateInstance(string className) {
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies()) {
-                var t = asm.GetType(className);
-                if (t != null && typeof(ScriptableObject).IsAssignableFrom(t)) return CreateInstance(t);
-            }
-            return null;
-        }
     }
 }

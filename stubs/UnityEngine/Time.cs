@@ -16,7 +16,7 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
         public static int frameCount { get { return s_FrameCount; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static float maximumDeltaTime { get; } = 0.3333333f;
 
         public static float timeScale {
             get { return s_TimeScale; }

@@ -89,15 +89,9 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { Set(name, value); }
         public void SetBool(int id, bool value) { Set(NameOf(id), value); }
         public bool GetBool(string name) { return Get<bool>(name); }
-        public bool GetBool(int id) { return Get<bool>(NameOf(id)); }
         public void SetInteger(string name, int value) { Set(name, value); }
-        public void SetInteger(int id, int value) { Set(NameOf(id), value); }
         public int GetInteger(string name) { return Get<int>(name); }
-        public int GetInteger(int id) { return Get<int>(NameOf(id)); }
         public void SetFloat(string name, float value) { Set(name, value); }
-        public void SetFloat(int id, float value) { Set(NameOf(id), value); }
-        public float GetFloat(string name) { return Get<float>(name); }
-        public float GetFloat(int id) { return Get<float>(NameOf(id)); }
 
         public void SetTrigger(string name) {
             m_Triggers.Add(name);
@@ -111,9 +105,9 @@ namespace UnityEngine
         public bool IsInTransition(int layerIndex) { return false; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
-            if (m_State == null) return new AnimatorStateInfo(null, 1f, 0f);
+            if (m_State == null) return new AnimatorStateInfo(null, 1f);
             float len = m_State.length;
-            return new AnimatorStateInfo(m_State.name, len > 0f ? m_StateTime / len : 1f, len);
+            return new AnimatorStateInfo(m_State.name, len > 0f ? m_StateTime / len : 1f);
         }
 
         // Back to the first listed state with the parameters cleared.

@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public Keyframe[] keys
         {
-            get { return (Keyframe[])m_Keys.Clone(); }
             set
             {
                 Keyframe[] copy = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
@@ -27,26 +26,6 @@ namespace UnityEngine
                 }
                 m_Keys = copy;
             }
-        }
-
-        public int length { get { return m_Keys.Length; } }
-
-        private void SmoothTangents(int i)
-        {
-            int n = m_Keys.Length;
-            if (n < 2) return;
-            float m;
-            if (i == 0) m = Slope(m_Keys[0], m_Keys[1]);
-            else if (i == n - 1) m = Slope(m_Keys[n - 2], m_Keys[n - 1]);
-            else m = 0.5f * Slope(m_Keys[i - 1], m_Keys[i]) + 0.5f * Slope(m_Keys[i], m_Keys[i + 1]);
-            m_Keys[i].inTangent = m;
-            m_Keys[i].outTangent = m;
-        }
-
-        private static float Slope(Keyframe a, Keyframe b)
-        {
-            float dx = b.time - a.time;
-            return Mathf.Abs(dx) > 1E-06f ? (b.value - a.value) / dx : 0f;
         }
 
         // Cubic Hermite between the two keys around time; clamped to the first/last key outside them.
@@ -78,6 +57,5 @@ namespace UnityEngine
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
         }
-
     }
 }

@@ -3,21 +3,13 @@ using System;
 
 namespace UnityEngine
 {
-    // One shared generator; setting seed or calling InitState makes the following draws repeat.
+    // One shared generator; calling InitState makes the following draws repeat.
     public static class Random
     {
-        private static int s_Seed = Environment.TickCount;
-        private static System.Random s_Rng = new System.Random(s_Seed);
-
-        public static int seed
-        {
-            get { return s_Seed; }
-            set { InitState(value); }
-        }
+        private static System.Random s_Rng = new System.Random(Environment.TickCount);
 
         public static void InitState(int seed)
         {
-            s_Seed = seed;
             s_Rng = new System.Random(seed);
         }
 
@@ -40,33 +32,7 @@ namespace UnityEngine
         }
 
         [Obsolete("Use Random.Range instead")]
-        public static float RandomRange(float min, float max) { return Range(min, max); }
-
-        [Obsolete("Use Random.Range instead")]
         public static int RandomRange(int min, int max) { return Range(min, max); }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f);
-                float a = Range(0f, 2f * Mathf.PI);
-                float r = Mathf.Sqrt(1f - z * z);
-                return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere { get { return onUnitSphere * Mathf.Pow(value, 1f / 3f); } }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float theta = Range(0f, 2f * Mathf.PI);
-                float radius = Mathf.Sqrt(value);
-                return new Vector2(radius * Mathf.Cos(theta), radius * Mathf.Sin(theta));
-            }
-        }
 
         // As Unity's rotation: four components in -1..1, normalized.
         public static Quaternion rotation

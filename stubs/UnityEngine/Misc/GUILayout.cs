@@ -3,6 +3,6 @@ namespace UnityEngine
 {
     public static class GUILayout
     {
-        public static GUILayoutOption Height(float height) { return new GUILayoutOption("Height", height); }
+        public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine.SocialPlatforms
 
         void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback);
 
-        void ReportProgress(string achievementID, double progress, Action<bool> callback);
-
         void ReportScore(long score, string board, Action<bool> callback);
 
         ILeaderboard CreateLeaderboard();
@@ -19,7 +17,5 @@ namespace UnityEngine.SocialPlatforms
         void ShowAchievementsUI();
 
         void ShowLeaderboardUI();
-
-        void Authenticate(ILocalUser user, Action<bool> callback);
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class MultilineAttribute : Attribute
     {
-        public readonly int lines;
-
-        public MultilineAttribute(int lines) { this.lines = lines; }
+        public MultilineAttribute(int lines) { }
     }
 }

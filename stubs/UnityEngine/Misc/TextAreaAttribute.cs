@@ -6,12 +6,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class TextAreaAttribute : Attribute
     {
-        public readonly int minLines;
-        public readonly int maxLines;
-
-        public TextAreaAttribute(int minLines, int maxLines) {
-            this.minLines = minLines;
-            this.maxLines = maxLines;
-        }
+        public TextAreaAttribute(int minLines, int maxLines) { }
     }
 }

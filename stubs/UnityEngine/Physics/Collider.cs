@@ -21,8 +21,6 @@ namespace UnityEngine
             }
         }
 
-        public Bounds bounds { get { return WorldBounds(); } }
-
         internal virtual Bounds WorldBounds() { return new Bounds(transform.position, Vector3.zero); }
 
         // The world box of a local box, through the transform.
@@ -36,7 +34,5 @@ namespace UnityEngine
             }
             return b;
         }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
     }
 }

@@ -22,12 +22,6 @@ namespace UnityEngine
 
         public Vector3 position {
             get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Quaternion rotation {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
         }
 
         public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
@@ -38,8 +32,6 @@ namespace UnityEngine
 
         public void ResetInertiaTensor() { }
 
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
         public void AddForce(Vector3 force, ForceMode mode) {
             if (isKinematic) return;
             switch (mode) {
@@ -48,10 +40,6 @@ namespace UnityEngine
                 case ForceMode.Impulse: velocity += force / mass; break;
                 default: velocity += force; break;
             }
-        }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) {
-            AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force);
         }
 
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) {

@@ -27,11 +27,6 @@ namespace UnityEngine
 
         // One colour channel, as colors32.
         public Color[] colors {
-            get {
-                var result = new Color[m_Colors.Length];
-                for (int i = 0; i < result.Length; i++) result[i] = m_Colors[i];
-                return result;
-            }
             set {
                 m_Colors = new Color32[value == null ? 0 : value.Length];
                 for (int i = 0; i < m_Colors.Length; i++) m_Colors[i] = value[i];

@@ -25,7 +25,6 @@ namespace UnityEngine
         }
 
         public Material[] sharedMaterials {
-            get { return (Material[])m_Materials.Clone(); }
             set {
                 m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
                 m_MaterialInstanced = false;

@@ -1,9 +1,9 @@
-// Stand-in for Unity's Screen (UnityEngine): a fixed screen size that the host may set.
+// Stand-in for Unity's Screen (UnityEngine): a fixed screen size.
 namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get; internal set; } = 720;
-        public static int height { get; internal set; } = 1280;
+        public static int width { get; } = 720;
+        public static int height { get; } = 1280;
     }
 }
