@@ -111,8 +111,10 @@ namespace Host
             return true;
         }
 
-        // A finger down in the middle of the screen, moved a third of the screen, and lifted.
+        // A finger down in the middle of the screen, moved a third of the screen, and lifted, seen
+        // through the UI camera as NGUI's UICamera sees it.
         private static bool Swipe(string direction) {
+            UICamera.currentCamera = SceneBuilder.uiCamera;
             var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
             Vector2 delta;
             switch (direction) {

@@ -123,25 +123,4 @@ namespace Host
             return pictures.Count > 0 ? "pictures: " + string.Join(", ", pictures) : null;
         }
     }
-
-    /// <summary>
-    /// What NGUI's drag on the car list does: a finger lifted after moving sideways moves the list
-    /// about one cell with it, and the grid's UICenterOnChild centres the nearest entry.
-    /// </summary>
-    public class CarListDrag : MonoBehaviour
-    {
-        public UIScrollView scrollView;
-        public UIGrid grid;
-        private Vector2 _start;
-
-        private void Update() {
-            if (Input.touchCount == 0 || !ScreenInput.GetInput(gameObject)) return;
-            var touch = Input.GetTouch(0);
-            if (touch.phase == TouchPhase.Began) _start = touch.position;
-            float dx = touch.position.x - _start.x;
-            if (touch.phase != TouchPhase.Ended || Mathf.Abs(dx) < 50f) return;
-            scrollView.transform.localPosition += new Vector3(Mathf.Sign(dx) * grid.cellWidth * 0.8f, 0f, 0f);
-            grid.GetComponent<UICenterOnChild>().Recenter();
-        }
-    }
 }
