@@ -21,16 +21,11 @@ namespace Host
         // quest-complete screen's gift box, the two fests with their cars, quests and adverts, and
         // the quests' pictures.
         static partial void BuildAchievementsAndFests() {
-            // A fresh start holds no achievements from an earlier scene in the static list, and the
-            // earlier scene's listeners stop, as their OnDisable would at its unload.
+            // A fresh start holds no achievements from an earlier scene in the static list.
             ((System.Collections.IList)typeof(AllAchievements).GetField("achievements", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-            foreach (var old in AchievementListeners) old.GetType().GetMethod("OnDisable", AnyInstance).Invoke(old, null);
-            AchievementListeners.Clear();
             var all = Go("AllAchievements", null).AddComponent<AllAchievements>();
             var controller = Go("AchievementController", null).AddComponent<AchievementController>();
             Set(controller, "allAchievements", all);
-            AchievementListeners.Add(all);
-            AchievementListeners.Add(controller);
             Counter(all, "ach_donuts_100", AchievCounterType.Donuts, 100);
             Counter(all, "ach_donuts_1000", AchievCounterType.Donuts, 1000);
             Counter(all, "ach_quest_distance", AchievCounterType.Distance, 500);
@@ -54,8 +49,6 @@ namespace Host
                 Set(quest, "_bigTexture", new Texture2D(256, 256) { name = quest.name + "_big" });
             }
         }
-
-        private static readonly List<MonoBehaviour> AchievementListeners = new List<MonoBehaviour>();
 
         private static void Counter(AllAchievements all, string id, AchievCounterType type, int count) {
             var counter = Go("AchievementCounter " + id, all.transform).AddComponent<AchievementCounter>();

@@ -63,9 +63,6 @@ namespace Host
 
             // Three runs after a car unlock start the offer, which then runs two hours.
             var offer = Resources.FindObjectsOfTypeAll<OfferDonuts>()[0];
-            // The earlier scene's offer stops counting runs, as its OnDisable would at the unload.
-            if ((object)lastOffer != null) typeof(OfferDonuts).GetMethod("OnDisable", AnyInstance).Invoke(lastOffer, null);
-            lastOffer = offer;
             Set(offer, "levelsPlayedRepeatCount", 3);
             Set(offer, "hoursLimit", 2);
 
@@ -104,8 +101,6 @@ namespace Host
             });
             View.AreaLines.Add(OfferLine);
         }
-
-        private static OfferDonuts lastOffer;
 
         private static InAppCarPack Pack(string id, string title, params InAppItem[] cars) {
             var pack = ScriptableObject.CreateInstance<InAppCarPack>();
