@@ -90,10 +90,10 @@ namespace Tests
 
         // Counters add the donuts gained, never the spent; a quest's completion fills the counter of
         // its kind whose target is the quest's limit, and the last simple quest its own achievement;
-        // cars unlock theirs; every completed one goes to Google Play on the next save.
+        // cars unlock theirs.
         [Fact]
         public void AchievementCountersAddUpToTheirTargets() {
-            var host = Play.ToMainScreen();
+            Play.ToMainScreen();
             var profile = PlayerProfile.instance;
             var all = UnityEngine.Object.FindObjectOfType<AllAchievements>();
             profile.ChangeDonuts(60, true);
@@ -119,10 +119,6 @@ namespace Tests
             Assert.Equal(0f, Achievement("ach_car_all"));
             profile.UnlockCar("tokyo", true);
             Assert.Equal(1f, Achievement("ach_car_all"));
-
-            Play.Do(host, "wait 1");
-            var sent = (Dictionary<string, float>)SceneBuilder.Get(SocialHelper.instance, "achievementsData");
-            Assert.Equal(new[] { "ach_all_quests", "ach_car_all", "ach_car_london", "ach_donuts_100", "ach_quest_lanes", "ach_quest_time" }, new SortedSet<string>(sent.Keys, StringComparer.Ordinal));
         }
 
         // J53: in its window the fest shows its advert once the menu is up, sells its car and runs

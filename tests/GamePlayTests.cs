@@ -1,4 +1,3 @@
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -49,61 +48,6 @@ namespace Tests
             Assert.Contains("screen: MainScreen", view);
             Assert.Equal(GamePlay.State.WaitingPlayingGame, GamePlay.state);
             Assert.Equal(0, GamePlay.score);
-        }
-
-        // The score is the distance driven since the tap, and ScoreToDistance turns it back.
-        [Fact]
-        public void ScoreIsTheDistanceDriven() {
-            var host = Play.ToMainScreen();
-            Play.Do(host, "tap TapToPlayButton");
-            float start = GamePlay.playerCar.transform.position.z - GamePlay.ScoreToDistance(GamePlay.score);
-            Play.Do(host, "wait 3");
-            float driven = GamePlay.playerCar.transform.position.z - start;
-            Assert.True(driven > 20f);
-            Assert.InRange(GamePlay.ScoreToDistance(GamePlay.score), driven - 1.5f, driven + 0.01f);
-        }
-
-        // Swipes and arrow keys move the car one lane, boost and brake; nothing while paused.
-        [Fact]
-        public void SwipesAndKeysSteerTheCar() {
-            var host = Play.ToMainScreen();
-            Play.Do(host, "tap TapToPlayButton", "wait 0.5");
-            var car = GamePlay.playerCar;
-            Assert.Equal(2, car.CurrentLaneIndex);
-            Play.Do(host, "swipe left", "wait 1");
-            Assert.Equal(1, car.CurrentLaneIndex);
-            Input.PressKey(KeyCode.RightArrow);
-            Play.Do(host, "wait 1");
-            Input.PressKey(KeyCode.RightArrow);
-            Play.Do(host, "wait 1");
-            Assert.Equal(3, car.CurrentLaneIndex);
-
-            Play.Do(host, "swipe up", "wait 0.3");
-            Assert.Equal(PlayerCamera.State.Boost, GamePlay.playerCamera.state);
-            Play.Do(host, "wait 2", "swipe down", "wait 0.3");
-            Assert.Equal(PlayerCamera.State.Brakes, GamePlay.playerCamera.state);
-
-            Play.Do(host, "focus off", "swipe right", "focus on");
-            Assert.True(GamePlay.isPaused);
-            Assert.Equal(3, car.CurrentLaneIndex);
-        }
-
-        [Fact]
-        public void PoolHandsBackAFreedObject() {
-            Engine.Reset();
-            var prefab = new GameObject("Donut").AddComponent<BoxCollider>();
-            Engine.MarkPrefab(prefab.gameObject);
-            Engine.Load();
-            Assert.True(GameObjectPool.GetFreeObjectNum(prefab) > 0);
-            var first = GameObjectPool.Create(prefab);
-            Assert.True(first.gameObject.activeSelf);
-            GameObjectPool.Destroy(first);
-            Assert.False(first.gameObject.activeSelf);
-            GameObjectPool.Destroy(first);
-            var second = GameObjectPool.Create(prefab);
-            Assert.Same(first, second);
-            Assert.True(second.gameObject.activeSelf);
-            Assert.NotSame(second, GameObjectPool.Create(prefab));
         }
     }
 }

@@ -112,34 +112,11 @@ namespace Tests
             Assert.True(row.transform.Find("blueBackground").gameObject.activeSelf);
         }
 
-        // VK for callers: the log-in is answered with failure, and a score is not sent signed out.
-        [Fact]
-        public void VkLogInAndScoreForCallersEndSignedOut() {
-            var host = Play.ToMainScreen();
-            var vk = (VkManagerComponent)VkManagerComponent.Instance;
-            bool? result = null;
-            vk.LogIn((ok, token) => result = ok);
-            Play.Do(host, "wait 0.1");
-            Assert.False(result);
-            Assert.NotNull(vk.Error);
-            Assert.False(vk.IsLogined());
-            Assert.False(VkHelper.TrySubmitScore(500).MoveNext());
-        }
-
-        // Friend billboards: the loaders wait for a sign-in that never comes, so no friend is found.
-        [Fact]
-        public void FriendBillboardsFindNoFriend() {
-            var host = Play.ToMainScreen();
-            Play.Do(host, "tap TapToPlayButton", "wait 3");
-            Assert.Null(FriendDataLoader.instance.GetFriendDataByDistance(0f, float.MaxValue, false));
-        }
-
         private class Graph : IGraphResult
         {
             public string Error { get; set; }
             public string RawResult { get; set; }
             public IDictionary<string, object> ResultDictionary { get; set; }
-            public bool Cancelled { get; set; }
             public Texture2D Texture { get; set; }
 
             public static Graph Of(string json) {

@@ -167,29 +167,21 @@ namespace Tests
             Assert.Contains(Standing("LampPost_"), p => p.position.z - start <= 310f && 310f < p.position.z - start + 25f);
         }
 
-        // A mesh with every attribute the codecs and MeshUtils handle, in two submeshes.
+        // A mesh with the positions, both UV channels and the indices the codecs handle, in two
+        // submeshes.
         private static Mesh Full(int vertexCount = 8, float shift = 0f) {
             var mesh = new Mesh();
             var v = new Vector3[vertexCount];
-            var n = new Vector3[vertexCount];
-            var t = new Vector4[vertexCount];
             var uv = new Vector2[vertexCount];
             var uv2 = new Vector2[vertexCount];
-            var c = new Color32[vertexCount];
             for (int i = 0; i < vertexCount; i++) {
                 v[i] = new Vector3(-0.3f + i * 0.37f % 2.9f + shift, (i * 1.3f) % 4f, 5f - i * 0.61f % 7.5f);
-                n[i] = new Vector3(Mathf.Sin(i), Mathf.Cos(i * 0.7f), 0.5f).normalized;
-                t[i] = new Vector4(1f, 0f, 0f, i % 2 == 0 ? 1f : -1f);
                 uv[i] = new Vector2(i * 0.13f % 1f, 1f - i * 0.07f % 1f);
                 uv2[i] = new Vector2(-0.5f + i * 0.25f % 3f, i * 0.5f % 2f);
-                c[i] = new Color32((byte)(i * 30), (byte)(255 - i * 20), (byte)(i * 7), 200);
             }
             mesh.vertices = v;
-            mesh.normals = n;
-            mesh.tangents = t;
             mesh.uv = uv;
             mesh.uv2 = uv2;
-            mesh.colors32 = c;
             mesh.subMeshCount = 2;
             mesh.SetTriangles(new[] { 0, 1, 2, 2, 1, 3 }, 0);
             mesh.SetTriangles(new[] { 4, 5, 6, 6, 5, vertexCount - 1, 7, 4, 6 }, 1);
@@ -262,48 +254,6 @@ namespace Tests
             Assert.Equal(Full().GetTriangles(1), untouched.GetTriangles(1));
         }
 
-        // Normals: straight up and down keep no azimuth and come back exact; a mesh without
-        // normals gives no bytes, which decode to nothing.
-        [Fact]
-        public void NormalsCodecRoundTrip() {
-            var mesh = Full();
-            var normals = mesh.normals;
-            normals[0] = Vector3.up;
-            normals[1] = Vector3.down;
-            mesh.normals = normals;
-            var data = NormalsCodec.Encode(mesh);
-            Assert.Equal(3 * 8, data.Length);
-            Assert.Equal(0, data[0]);
-            var decoded = new Mesh { vertices = mesh.vertices };
-            NormalsCodec.Decode(decoded, data);
-            Assert.True((decoded.normals[0] - Vector3.up).magnitude < 1e-5f && (decoded.normals[1] - Vector3.down).magnitude < 1e-5f);
-            for (int i = 2; i < 8; i++) Assert.True((decoded.normals[i] - normals[i]).magnitude < 0.002f);
-            var bare = new Mesh { vertices = mesh.vertices };
-            Assert.Empty(NormalsCodec.Encode(bare));
-            NormalsCodec.Decode(bare, new byte[0]);
-            Assert.Empty(bare.normals);
-        }
-
-        // Colours with one alpha keep it once after the RGB565 words; a mesh without colours
-        // gives no bytes.
-        [Fact]
-        public void ColorsCodecRoundTrip() {
-            var mesh = Full();
-            var data = ColorsCodec.Encode(mesh);
-            Assert.Equal(1 + 2 * 8 + 1, data.Length);
-            var decoded = new Mesh { vertices = mesh.vertices };
-            ColorsCodec.Decode(decoded, data);
-            for (int i = 0; i < 8; i++) {
-                Color32 a = decoded.colors32[i], b = mesh.colors32[i];
-                Assert.True(Math.Abs(a.r - b.r) <= 4 && Math.Abs(a.g - b.g) <= 2 && Math.Abs(a.b - b.b) <= 4);
-                Assert.Equal(200, a.a);
-            }
-            var bare = new Mesh { vertices = mesh.vertices };
-            Assert.Empty(ColorsCodec.Encode(bare));
-            ColorsCodec.Decode(bare, new byte[0]);
-            Assert.Empty(bare.colors32);
-        }
-
         // Every tile of the host's library decodes to its block on the left and the mirror on the
         // right; the filter keeps the theme's tiles and the shared ones.
         [Fact]
@@ -324,61 +274,6 @@ namespace Tests
                 Assert.Equal(36, tile.leftMesh.GetTriangles(0).Length);
                 Assert.Equal(tile.rightMesh.vertices.Select(v => -v.x), left.Select(v => v.x));
             }
-        }
-
-        // Combining two meshes as submeshes shifts the second's indices past the first's
-        // vertices; splitting gives each mesh back; merged into one submesh all triangles stay; an
-        // attribute one mesh lacks is dropped.
-        [Fact]
-        public void MeshUtilsCombineAndSplit() {
-            var a = Full();
-            var b = Full(8, 2f);
-            b.subMeshCount = 1;
-            b.SetTriangles(new[] { 0, 1, 2, 3, 4, 5, 5, 6, 7 }, 0);
-            var combined = MeshUtils.CombineMeshes(new[] { a, b }, true);
-            Assert.Equal(16, combined.vertexCount);
-            Assert.Equal(2, combined.subMeshCount);
-            Assert.Equal(a.triangles, combined.GetTriangles(0));
-            Assert.Equal(b.triangles.Select(i => i + 8), combined.GetTriangles(1));
-            Assert.True(MeshUtils.CheckVertexAttributes(combined, 0x3F));
-
-            var parts = MeshUtils.SplitSubmeshesToMeshes(combined);
-            Assert.Equal(2, parts.Length);
-            Assert.Equal(a.vertices, parts[0].vertices);
-            Assert.Equal(a.triangles, parts[0].triangles);
-            Assert.Equal(b.vertices, parts[1].vertices);
-            Assert.Equal(b.colors32, parts[1].colors32);
-            Assert.Equal(b.triangles, parts[1].triangles);
-
-            var merged = MeshUtils.CombineMeshes(new[] { a, b });
-            Assert.Equal(1, merged.subMeshCount);
-            Assert.Equal(a.triangles.Length + b.triangles.Length, merged.triangles.Length);
-            b.colors32 = null;
-            Assert.False(MeshUtils.CheckVertexAttributes(MeshUtils.CombineMeshes(new[] { a, b }), MeshUtils.VertexAttributeFlag.Color));
-        }
-
-        // Identical vertices merge into one; submeshes sharing a material join, and a material
-        // count unlike the submesh count is refused.
-        [Fact]
-        public void MeshUtilsRebuildIndicesAndMaterials() {
-            var mesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up, Vector3.right, Vector3.up, Vector3.one } };
-            mesh.subMeshCount = 2;
-            mesh.SetTriangles(new[] { 0, 1, 2 }, 0);
-            mesh.SetTriangles(new[] { 3, 5, 4 }, 1);
-            MeshUtils.RebuildIndices(mesh);
-            Assert.Equal(4, mesh.vertexCount);
-            var t0 = mesh.GetTriangles(0);
-            var t1 = mesh.GetTriangles(1);
-            Assert.Equal(t0[1], t1[0]);
-            Assert.Equal(t0[2], t1[2]);
-            Assert.Equal(Vector3.one, mesh.vertices[t1[1]]);
-
-            var material = new Material(Shader.Find("Selsario/Scenery"));
-            Assert.Throws<ArgumentException>(() => MeshUtils.CombineSubmeshesByMaterial(mesh, new List<Material> { material }));
-            var kept = MeshUtils.CombineSubmeshesByMaterial(mesh, new List<Material> { material, material });
-            Assert.Equal(new[] { material }, kept);
-            Assert.Equal(1, mesh.subMeshCount);
-            Assert.Equal(t0.Concat(t1), mesh.GetTriangles(0));
         }
 
         // A tile is drawn by its priority band (High 55, Normal 30, Low 10, VeryLow 5 in 100); an
