@@ -2,15 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// Rewarded videos from an ad network's SDK, named after the provider ("Vungle" for
-/// VungleProvider). The SDK may answer on another thread, so the result is kept and handed to the
-/// caller in the next Update, on the main thread.
+/// VungleProvider).
 /// </summary>
 public abstract class AdNetworkProvider<T> : RewardedVideoProvider<T> where T : MonoBehaviour
 {
-    readonly object _lock = new object();
     OnRewardedVideoFinished _onVideoFinished;
-    bool _hasResult;
-    RewardedVideoShowResult _result;
 
     public override void WarmUp()
     {
@@ -41,29 +37,11 @@ public abstract class AdNetworkProvider<T> : RewardedVideoProvider<T> where T : 
     /// </summary>
     void OnAdFinished(bool completed)
     {
-        lock (_lock)
-        {
-            _result = completed ? RewardedVideoShowResult.Succeeded : RewardedVideoShowResult.Cancelled;
-            _hasResult = true;
-        }
-    }
-
-    void Update()
-    {
-        OnRewardedVideoFinished callback;
-        lock (_lock)
-        {
-            if (!_hasResult)
-            {
-                return;
-            }
-            _hasResult = false;
-            callback = _onVideoFinished;
-            _onVideoFinished = null;
-        }
+        OnRewardedVideoFinished callback = _onVideoFinished;
+        _onVideoFinished = null;
         if (callback != null)
         {
-            callback(_result);
+            callback(completed ? RewardedVideoShowResult.Succeeded : RewardedVideoShowResult.Cancelled);
         }
     }
 }

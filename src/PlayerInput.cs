@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The player's command for the current frame: an arrow key, or a swipe that ended this frame.
+/// The player's command for the current frame: a swipe that ended this frame.
 /// It is worked out once per frame by whoever asks first, and is None while the game is paused.
 /// </summary>
 public class PlayerInput : SingletonMonoBehaviour<PlayerInput>
@@ -47,30 +47,7 @@ public class PlayerInput : SingletonMonoBehaviour<PlayerInput>
             return;
         }
 
-        PlayerInputEvent swipe = ReadSwipe();
-        PlayerInputEvent key = ReadKey();
-        _currentEvent = key != PlayerInputEvent.None ? key : swipe;
-    }
-
-    private static PlayerInputEvent ReadKey()
-    {
-        if (Input.GetKeyDown(KeyCode.LeftArrow))
-        {
-            return PlayerInputEvent.MoveLeft;
-        }
-        if (Input.GetKeyDown(KeyCode.RightArrow))
-        {
-            return PlayerInputEvent.MoveRight;
-        }
-        if (Input.GetKeyDown(KeyCode.UpArrow))
-        {
-            return PlayerInputEvent.SpeedUp;
-        }
-        if (Input.GetKeyDown(KeyCode.DownArrow))
-        {
-            return PlayerInputEvent.SlowDown;
-        }
-        return PlayerInputEvent.None;
+        _currentEvent = ReadSwipe();
     }
 
     /// <summary>
