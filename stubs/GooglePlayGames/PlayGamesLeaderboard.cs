@@ -7,8 +7,8 @@ namespace GooglePlayGames
     internal class PlayGamesLeaderboard : ILeaderboard
     {
         public string id { get; set; }
-        public UserScope userScope { get; set; }
-        public TimeScope timeScope { get; set; }
+        public UserScope userScope { set { } }
+        public TimeScope timeScope { set { } }
         public IScore[] scores { get { return new IScore[0]; } }
 
         public void LoadScores(Action<bool> callback) { callback(false); }

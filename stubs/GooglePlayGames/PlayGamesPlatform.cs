@@ -22,7 +22,7 @@ namespace GooglePlayGames
             }
         }
 
-        public static bool DebugLogEnabled { get; set; }
+        public static bool DebugLogEnabled { set { } }
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration) { s_Instance = new PlayGamesPlatform(); }
 

@@ -1,12 +1,9 @@
-// Stand-in for NGUI's UIPanel (unclipped): keeps alpha and depth; its region, the screen's size,
-// stays where the panel first rested while a scroll view moves it; draws nothing.
+// Stand-in for NGUI's UIPanel (unclipped): its region, the screen's size, stays where the panel
+// first rested while a scroll view moves it; draws nothing.
 using System;
 using UnityEngine;
 
 public class UIPanel : UIRect {
-    [SerializeField] private float mAlpha = 1f;
-    [SerializeField] private int mDepth;
-
     [NonSerialized] private bool mRestKnown;
     [NonSerialized] private Vector3 mRestPosition;
 
@@ -26,15 +23,9 @@ public class UIPanel : UIRect {
         }
     }
 
-    public override float alpha {
-        get { return mAlpha; }
-        set { mAlpha = Mathf.Clamp01(value); }
-    }
+    public override float alpha { set { } }
 
-    public int depth {
-        get { return mDepth; }
-        set { mDepth = value; }
-    }
+    public int depth { set { } }
 
     public float width { get { return Screen.width; } }
     public float height { get { return Screen.height; } }

@@ -2,7 +2,7 @@
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour {
-    public abstract float alpha { get; set; }
+    public abstract float alpha { set; }
 
     // Bottom-left, top-left, top-right, bottom-right, in world space.
     public abstract Vector3[] worldCorners { get; }

@@ -1,21 +1,14 @@
-// Stand-in for NGUI's UIWidget: keeps its colour, alpha and size (a rectangle centred on its
-// transform) and computes its corners and bounds from them; draws nothing.
+// Stand-in for NGUI's UIWidget: keeps its size (a rectangle centred on its transform) and computes
+// its corners and bounds from it; draws nothing.
 using UnityEngine;
 
 public class UIWidget : UIRect {
-    [SerializeField] private Color mColor = Color.white;
     [SerializeField] private int mWidth = 100;
     [SerializeField] private int mHeight = 100;
 
-    public Color color {
-        get { return mColor; }
-        set { mColor = value; }
-    }
+    public Color color { set { } }
 
-    public override float alpha {
-        get { return mColor.a; }
-        set { mColor.a = value; }
-    }
+    public override float alpha { set { } }
 
     public int width {
         get { return mWidth; }

@@ -8,9 +8,9 @@ namespace UnityEngine.SocialPlatforms
     {
         string id { get; set; }
 
-        UserScope userScope { get; set; }
+        UserScope userScope { set; }
 
-        TimeScope timeScope { get; set; }
+        TimeScope timeScope { set; }
 
         IScore[] scores { get; }
 

@@ -3,8 +3,8 @@ namespace UnityEngine
 {
     public interface ILogger
     {
-        bool logEnabled { get; set; }
+        bool logEnabled { set; }
 
-        LogType filterLogType { get; set; }
+        LogType filterLogType { set; }
     }
 }

@@ -1,9 +1,9 @@
-// Stand-in for Unity's Gizmos (UnityEngine): editor drawing calls that keep the colour and draw nothing.
+// Stand-in for Unity's Gizmos (UnityEngine): editor drawing calls that draw nothing.
 namespace UnityEngine
 {
     public sealed class Gizmos
     {
-        public static Color color { get; set; } = Color.white;
+        public static Color color { set { } }
 
         public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }

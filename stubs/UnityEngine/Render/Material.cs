@@ -1,4 +1,4 @@
-// Stand-in for Unity's Material (UnityEngine): keeps its shader and the values set by property name or id; draws nothing.
+// Stand-in for Unity's Material (UnityEngine): keeps the textures set by property name; draws nothing.
 using System;
 using System.Collections.Generic;
 
@@ -10,17 +10,15 @@ namespace UnityEngine
         private struct Property
         {
             public int id;
-            public Vector4 value;
             public Texture texture;
         }
 
-        private Shader m_Shader;
         // A list of structs, so Instantiate gives the copy its own values.
         private List<Property> m_Properties = new List<Property>();
 
         private Material() { }
 
-        public Material(Shader shader) { m_Shader = shader; }
+        public Material(Shader shader) { }
 
         public Texture mainTexture {
             get { return GetProperty(Shader.PropertyToID("_MainTex")).texture; }
@@ -48,11 +46,7 @@ namespace UnityEngine
 
         public void SetColor(int nameID, Color value) { SetVector(nameID, value); }
 
-        public void SetVector(int nameID, Vector4 value) {
-            var p = GetProperty(nameID);
-            p.value = value;
-            SetProperty(p);
-        }
+        public void SetVector(int nameID, Vector4 value) { }
 
         public void SetTexture(string name, Texture value) {
             var p = GetProperty(Shader.PropertyToID(name));

@@ -9,9 +9,7 @@ namespace UnityEngine
     {
         public struct Particle
         {
-            private float m_Lifetime;
-
-            public float lifetime { get { return m_Lifetime; } set { m_Lifetime = value; } }
+            public float lifetime { set { } }
         }
 
         public float startLifetime = 5f;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Renderer (UnityEngine): keeps its materials, property block and enabled state; draws nothing.
+// Stand-in for Unity's Renderer (UnityEngine): keeps its materials and enabled state; draws nothing.
 using System;
 
 namespace UnityEngine
@@ -8,7 +8,6 @@ namespace UnityEngine
         private bool m_Enabled = true;
         private Material[] m_Materials = new Material[0];
         [NonSerialized] private bool m_MaterialInstanced;
-        [NonSerialized] private MaterialPropertyBlock m_PropertyBlock;
 
         public bool enabled {
             get { return m_Enabled; }
@@ -46,9 +45,7 @@ namespace UnityEngine
             }
         }
 
-        public void SetPropertyBlock(MaterialPropertyBlock properties) {
-            m_PropertyBlock = properties == null ? null : new MaterialPropertyBlock(properties);
-        }
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { }
 
         // World box of the MeshFilter's mesh through the transform; without a mesh, an empty box at the position.
         public Bounds bounds {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Shader (UnityEngine): shaders found by name, property ids, and the global values kept in a table.
+// Stand-in for Unity's Shader (UnityEngine): shaders found by name and property ids; global values go nowhere.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
         private static readonly Dictionary<string, int> s_PropertyIds = new Dictionary<string, int>();
-        private static readonly Dictionary<int, Vector4> s_Globals = new Dictionary<int, Vector4>();
 
         private Shader() { }
 
@@ -32,10 +31,10 @@ namespace UnityEngine
 
         public static void SetGlobalColor(string propertyName, Color color) { SetGlobalColor(PropertyToID(propertyName), color); }
 
-        public static void SetGlobalColor(int nameID, Color color) { s_Globals[nameID] = color; }
+        public static void SetGlobalColor(int nameID, Color color) { }
 
         public static void SetGlobalVector(string propertyName, Vector4 vec) { SetGlobalVector(PropertyToID(propertyName), vec); }
 
-        public static void SetGlobalVector(int nameID, Vector4 vec) { s_Globals[nameID] = vec; }
+        public static void SetGlobalVector(int nameID, Vector4 vec) { }
     }
 }
