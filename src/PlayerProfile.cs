@@ -91,13 +91,18 @@ public class PlayerProfile : SingletonMonoBehaviour<PlayerProfile>
     }
 
     /// <summary>
-    /// A player with no car yet gets the first prize for free.
+    /// A player with no car yet gets the first prize for free; one who has a car but none selected
+    /// drives the car last unlocked.
     /// </summary>
     private void Start()
     {
         if (UnlockedCars().Count == 0)
         {
             PlayerPrize.donutsForPrize = 0;
+        }
+        else if (SelectedCar == null)
+        {
+            SelectCar(LastUnlockedCar);
         }
     }
 

@@ -76,12 +76,13 @@ public class SlotMachineScreen : IScreen {
         // The full slot animation plays only for a random draw; a preset car uses the open
         // animation.
         var needAnim = string.IsNullOrEmpty(PlayerPrize.needOpenCar);
-        _carNameCached = PlayerPrize.OpenCarForDonuts();
-        if (string.IsNullOrEmpty(_carNameCached)) {
+        var carName = PlayerPrize.OpenCarForDonuts();
+        if (string.IsNullOrEmpty(carName)) {
             Debug.LogError("SlotMachineScreen not available car!!! close slot machine");
             // With no car to give, the screen closes as if Next had been pressed.
             OnNextButtonClick();
         } else {
+            _carNameCached = carName;
             screenAnimators[0].SetTrigger(needAnim ? "action" : "opencar");
             // A forced animator update makes the trigger take effect before the short wait.
             screenAnimators[0].Update(1);

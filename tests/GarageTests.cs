@@ -144,12 +144,15 @@ namespace Tests
             Assert.Equal(499, profile.Donuts);
             Assert.Equal(1, profile.UnlockedCarCount);
 
-            profile.ChangeDonuts(101, true);
-            foreach (var car in library.CarsPrefabs) profile.UnlockCar(car.name, true);
+            // The last car is won; the next draw finds none and closes as Next, selecting the car won.
+            profile.ChangeDonuts(601, true);
+            var last = LockedCar();
+            foreach (var car in library.CarsPrefabs) if (car.name != last) profile.UnlockCar(car.name, true);
             view = OpenSlotMachine(host);
             Assert.Contains("AgainButton", Buttons(view));
-            view = Play.Do(host, "tap AgainButton", "wait 0.5");
+            view = Play.Do(host, "tap AgainButton", "wait 0.5", "tap AgainButton", "wait 0.5");
             Assert.Contains("screen: MainScreen", view);
+            Assert.Contains("car " + last, view);
             Assert.Equal(600, profile.Donuts);
         }
 

@@ -34,6 +34,13 @@ namespace Tests
             var view = Play.Do(host, "wait 1", "tap laterBtn");
             Assert.Contains("screen: MainScreen", view);
             Assert.NotNull(GamePlay.playerCar);
+
+            // One who quit on the slot machine before Next drives the car won there.
+            folder = Play.NewDataFolder();
+            Play.Do(Play.Start(folder), "wait 1", "tap laterBtn", "quit");
+            view = Play.Do(Play.Start(folder), "wait 1", "tap laterBtn", "tap TapToPlayButton");
+            Assert.Contains("screen: GameplayScreen", view);
+            Assert.Contains("car " + PlayerProfile.instance.LastUnlockedCar, view);
         }
     }
 }
