@@ -25,6 +25,7 @@ namespace Host
 
         public GameHost(HostOptions options) {
             Engine.Reset();
+            if (options.randomSeed.HasValue) UnityEngine.Random.InitState(options.randomSeed.Value);
             AreaCommands.Clear();
             View.AreaLines.Clear();
             Application.s_PersistentDataPath = Path.GetFullPath(options.dataFolder);

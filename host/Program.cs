@@ -12,8 +12,8 @@ namespace Host
     public static class Program
     {
         public static int Main(string[] args) {
-            // The start keeps the fests' seasons unless --fest gives their windows.
-            var options = new HostOptions { festDates = null };
+            // The start keeps the fests' seasons unless --fest gives their windows, and draws anew.
+            var options = new HostOptions { festDates = null, randomSeed = null };
             for (int i = 0; i < args.Length; i++) {
                 switch (args[i]) {
                     case "--data": options.dataFolder = args[++i]; break;

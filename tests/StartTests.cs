@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using Host;
 using Xunit;
 
 namespace Tests
@@ -41,6 +44,20 @@ namespace Tests
             view = Play.Do(Play.Start(folder), "wait 1", "tap laterBtn", "tap TapToPlayButton");
             Assert.Contains("screen: GameplayScreen", view);
             Assert.Contains("car " + PlayerProfile.instance.LastUnlockedCar, view);
+
+            // Each start of the program draws anew; the tests' starts keep seed 0.
+            var draws = new float[2];
+            var input = Console.In;
+            var output = Console.Out;
+            for (int i = 0; i < 2; i++) {
+                Console.SetIn(new StringReader("quit\n"));
+                Console.SetOut(TextWriter.Null);
+                Program.Main(new[] { "--data", Play.NewDataFolder() });
+                draws[i] = UnityEngine.Random.value;
+            }
+            Console.SetIn(input);
+            Console.SetOut(output);
+            Assert.NotEqual(draws[0], draws[1]);
         }
     }
 }

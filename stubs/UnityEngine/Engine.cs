@@ -52,7 +52,6 @@ namespace UnityEngine
             exceptions.Clear();
             Coroutines.Reset();
             Time.Reset();
-            Random.InitState(0);
             Physics.ResetState();
             Input.ResetState();
         }
