@@ -71,6 +71,10 @@ namespace Host
             Set(screen, "carListDrag", drag.gameObject);
             Set(screen, "_carListFadeNode", Go("carListFade", t, typeof(UIWidget), typeof(AnimatedColor)).GetComponent<AnimatedColor>());
             Set(screen, "colliderPopUp", Go("colliderPopUp", t, typeof(BoxCollider)));
+            // The price shows on the buy button, so it hides with it.
+            var buy = Go("_buyCarButton", t, typeof(BoxCollider)).AddComponent<UIButton>();
+            Set(screen, "_buyCarButton", buy);
+            Set(screen, "_buyCarPriceTxt", Go("_buyCarPriceTxt", buy.transform).AddComponent<UILabel>());
 
             // Each stats bar has nine segments named 1 to 9.
             var indicators = Go("indicators", t);

@@ -75,6 +75,7 @@ namespace Host
             ScreenSetup[typeof(ResultScreen)] = screen => {
                 var frame = Go("PolaroidFrame", screen.transform, typeof(BoxCollider)).AddComponent<PolaroidFrame>();
                 FillUi(frame);
+                Set(frame, "showOnEnable", true);
                 frame.gameObject.SetActive(false);
                 var share = Go("ShareButton", screen.transform, typeof(BoxCollider)).AddComponent<ShareButton>();
                 Set(share, "picturePrefab", picture);

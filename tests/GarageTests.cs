@@ -54,6 +54,7 @@ namespace Tests
                 Assert.Equal(locked, view.Contains(car.name + " locked (tinted)"));
                 Assert.Equal(locked, view.Contains("defaultAboutLabel"));
                 Assert.Equal(locked && car.canBuyInStore, Buttons(view).Contains("_buyCarButton"));
+                Assert.Equal(locked && car.canBuyInStore, view.Contains("_buyCarPriceTxt"));
             }
             Assert.Contains("defaultAboutLabel", CenterOn(host, "London"));
             Assert.Contains("screen: MainScreen", Play.Do(host, "key escape"));

@@ -68,6 +68,13 @@ namespace Tests
             Assert.Contains("PolaroidFrame", view);
             Assert.Contains("scoreTxt \"" + PlayerProfile.instance.TopScore + "\"", view);
             Assert.Contains("shared: \"NEW HIGH SCORE!\" file://" + shots[0], view);
+            // Left open, the polaroid shows the next run's new best.
+            var first = PlayerProfile.instance.TopScore;
+            Play.Do(host, "tap restartBtn", "wait 1", "tap TapToPlayButton", "wait 6");
+            Play.Crash(host);
+            view = Play.Do(host, "tap next", "wait 1");
+            Assert.Contains("PolaroidFrame", view);
+            Assert.DoesNotContain("scoreTxt \"" + first + "\"", view);
             Assert.DoesNotContain("PolaroidFrame", Play.Do(host, "tap PolaroidFrame"));
         }
 
