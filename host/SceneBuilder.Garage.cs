@@ -87,6 +87,7 @@ namespace Host
             var about = Go("defaultAboutLabel", t).AddComponent<UILabel>();
             about.text = "Locked: win it in the slot machine or buy it";
             Set(screen, "defaultAboutLabel", about);
+            FillUi(Go("WidgetUnlockCar", t).AddComponent<WidgetUnlockCar>());
 
             // The loading overlay shown while the store works; its camera is off until shown.
             var loading = Go("loadingScreen", t).AddComponent<CarSelectLoading>();

@@ -111,9 +111,10 @@ namespace Host
             Set(duckEvent, "distanceToDestroy", (ObscuredFloat)20f);
             Set(duckEvent, "duckPrefabs", ducks);
 
-            // The galaxy: a tank at a third of the player's speed, 30 m ahead, that explodes once
-            // 40 m behind.
+            // The galaxy: a tank at a third of the player's speed, 20 m ahead, that explodes once
+            // 25 m behind, before the traffic around it is removed.
             var galaxy = Tank<GalaxyController>("galaxy", settings, shake);
+            Set(galaxy, "_maxDistanceBetweenPlayer", 25f);
             var boom = Go("GalaxyBoom", null, typeof(ParticleSystem));
             boom.transform.localPosition = new Vector3(0f, 2f, 0f);
             Engine.MarkPrefab(boom);
@@ -123,7 +124,7 @@ namespace Host
             var galaxyEvent = Manager<GalaxyRoadEventManager>(go, 1f);
             Set(galaxyEvent, "galaxyPrefab", galaxy);
             Set(galaxyEvent, "_tankSpeedPercentOfPlayerSpeed", 0.3f);
-            Set(galaxyEvent, "_tankSpawnShiftByZ", 30f);
+            Set(galaxyEvent, "_tankSpawnShiftByZ", 20f);
 
             // The pill: a banner only; it never stops, so the generator does not wait for it.
             Manager<PillRoadEventManager>(go, 0f, false);
@@ -285,7 +286,7 @@ namespace Host
             var seen = new List<string>();
             var lit = new List<string>();
             foreach (var r in UnityEngine.Object.FindObjectsOfType<RoadLaneEffectRenderer>()) {
-                if (r.enabled) lit.Add(r.name.Substring(r.name.Length - 1));
+                if (r.enabled && Get(r, "effect") != null) lit.Add(r.name.Substring(r.name.Length - 1));
             }
             lit.Sort();
             if (lit.Count > 0) seen.Add("lanes lit " + string.Join(" ", lit));

@@ -48,7 +48,7 @@ namespace Host
             Engine.MarkPrefab(opponent.gameObject);
             var opponents = Go("OpponentGenerator", null).AddComponent<OpponentGenerator>();
             Set(opponents, "_opponentPrefab", opponent);
-            Set(opponents, "_spawnDistance", 60f);
+            Set(opponents, "_spawnDistance", -40f);
             Set(opponents, "_progressFirstSpawn", 10f);
             Set(opponents, "_progressBeforeNextSpawn", 30f);
 

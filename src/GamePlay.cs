@@ -19,6 +19,7 @@ public class GamePlay : SingletonMonoBehaviour<GamePlay>
     }
 
     public static event Action<State> OnChangeState;
+    public static event Action OnMoveSides;
 
     public static State state { get; private set; }
     public static PlayerCar playerCar { get; private set; }
@@ -114,8 +115,10 @@ public class GamePlay : SingletonMonoBehaviour<GamePlay>
 
         score = 0;
         progress = 0f;
+        speedFactor = 0f;
         isBestResult = false;
         _startZ = playerCar != null ? playerCar.transform.position.z : 0f;
+        UpdateTraffic();
 
         StartCoroutine(WaitCarReady());
     }
@@ -159,6 +162,7 @@ public class GamePlay : SingletonMonoBehaviour<GamePlay>
         StopAllCoroutines();
         score = 0;
         progress = 0f;
+        speedFactor = 1f;
         isBestResult = false;
         isPaused = false;
         _startZ = playerCar.transform.position.z;
@@ -200,6 +204,7 @@ public class GamePlay : SingletonMonoBehaviour<GamePlay>
 
     public void NotifyMoveSides()
     {
+        OnMoveSides.SafetyInvoke();
     }
 
     public void NotifyHitEnemy()

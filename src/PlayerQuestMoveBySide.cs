@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Lane change quest: counts left and right moves made during runs.
+/// Lane change quest: counts the lane changes GamePlay reports during runs.
 /// </summary>
 public class PlayerQuestMoveBySide : PlayerQuest
 {
@@ -21,18 +21,18 @@ public class PlayerQuestMoveBySide : PlayerQuest
         get { return _description; }
     }
 
-    void Update()
+    void OnEnable()
     {
-        var input = SingletonMonoBehaviour<PlayerInput>.instance;
-        if (GamePlay.state != GamePlay.State.PlayingGame || !input)
-        {
-            return;
-        }
+        GamePlay.OnMoveSides += OnMoveSides;
+    }
 
-        var currentEvent = input.currentEvent;
-        if (currentEvent == PlayerInputEvent.MoveLeft || currentEvent == PlayerInputEvent.MoveRight)
-        {
-            AddProgress(1);
-        }
+    void OnDisable()
+    {
+        GamePlay.OnMoveSides -= OnMoveSides;
+    }
+
+    void OnMoveSides()
+    {
+        AddProgress(1);
     }
 }

@@ -38,6 +38,7 @@ namespace Tests
             Assert.Contains("screen: CarSelectScreen", view);
             Assert.Contains("_carNameTxt \"" + library.GetTitle(profile.SelectedCar) + "\"", view);
             Assert.Contains("_currentCarIndexTxt \"1/" + library.Cars.Count + "\"", view);
+            Assert.Contains("unlockCarTxt \"1/" + library.Cars.Count + "\"", view);
             Assert.Contains(profile.SelectedCar + " unlocked, speed 1/9", view);
 
             view = CenterOn(host, "Random car");
@@ -132,6 +133,7 @@ namespace Tests
             Assert.Contains("_carNameTxt \"" + library.GetTitle(won) + "\"", view);
             Assert.Contains(won + " unlocked", view);
             Assert.Contains("_currentCarIndexTxt \"2/", view);
+            Assert.Contains("unlockCarTxt \"2/" + library.Cars.Count + "\"", view);
         }
 
         [Fact]

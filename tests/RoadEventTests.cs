@@ -179,9 +179,11 @@ namespace Tests
             Assert.Contains("warning: Galaxy", host.Look());
             Assert.True(Until(host, () => UnityEngine.Object.FindObjectOfType<GalaxyController>() != null, 2f));
             var tank = UnityEngine.Object.FindObjectOfType<GalaxyController>();
-            Assert.True(tank.transform.position.z > GamePlay.playerCar.transform.position.z + 20f);
+            Assert.True(tank.transform.position.z > GamePlay.playerCar.transform.position.z + 15f);
             Assert.True(Until(host, () => Line(host.Look(), "road events:").Contains("boom"), 12f));
-            Assert.True(tank.transform.position.z < GamePlay.playerCar.transform.position.z - 40f);
+            Assert.True(tank.transform.position.z < GamePlay.playerCar.transform.position.z - 25f);
+            // The blast pushes the traffic around it off its lanes.
+            Assert.Contains(TrafficGenerator.instance.activeTrafficList, t => !t.GetComponent<CarController>().enabled && Vector3.Distance(t.transform.position, tank.transform.position) < 12f);
             Assert.NotNull(GameObject.Find("GalaxyBoom(Clone)"));
             Assert.True(Until(host, () => !galaxy.running, 2.5f));
             Assert.False(tank.gameObject.activeSelf);

@@ -11,21 +11,29 @@ namespace Tests
             return host;
         }
 
+        // Nothing moves the car before the tap, however long the main screen waits.
         [Fact]
         public void TapStartsTheRunAndTheHudCountsTheScore() {
-            var host = Running();
-            var view = Play.Do(host, "wait 3");
+            var host = Play.ToMainScreen();
+            float z = GamePlay.playerCar.transform.position.z;
+            Play.Do(host, "wait 20");
+            Assert.Equal(z, GamePlay.playerCar.transform.position.z);
+            var view = Play.Do(host, "tap TapToPlayButton", "wait 3");
             Assert.Contains("screen: GameplayScreen", view);
             Assert.True(GamePlay.score > 20);
             Assert.Contains("_labelScore \"" + GamePlay.score + "\"", view);
         }
 
+        // The lane quest counts the two lane changes, not the swipe past the edge.
         [Fact]
         public void SwipesChangeLaneButNotPastTheRoadEdge() {
             var host = Running();
+            var quest = PlayerQuestGift.instance.GetComponentInChildren<PlayerQuestMoveBySide>();
+            PlayerQuestGift.instance.StartNewQuest(quest);
             Play.Do(host, "swipe left", "swipe left", "swipe left", "wait 1");
             Assert.Equal(0, GamePlay.playerCar.CurrentLaneIndex);
             Assert.Equal(-2 * Road.instance.LaneWidth, GamePlay.playerCar.transform.position.x, 2);
+            Assert.Equal(2, quest.progress);
         }
 
         // Boost speeds the car up; three brakes in a row bring the penalty car, which rams it.
@@ -75,17 +83,27 @@ namespace Tests
             Assert.DoesNotContain(list, t => t.transform.position.z < z - 31f);
         }
 
+        // The opponent comes from behind with its siren; steering into it as it passes rams it for
+        // its reward.
         [Fact]
-        public void OpponentComesWithItsSirenAndDropsDonuts() {
+        public void OpponentComesWithItsSirenAndIsRammedForDonuts() {
             var host = Running();
             Assert.Null(Object.FindObjectOfType<Opponent>());
             Play.Do(host, "wait 12");
             var opponent = Object.FindObjectOfType<Opponent>();
             Assert.NotNull(opponent);
-            Assert.True(opponent.transform.position.z > GamePlay.playerCar.transform.position.z);
+            Assert.True(opponent.transform.position.z < GamePlay.playerCar.transform.position.z);
             Assert.True(GamePlay.playerCar.siren);
-            Play.Do(host, "wait 8");
-            Assert.Contains(Object.FindObjectsOfType<Collectible>(), c => c.transform.position.z > GamePlay.playerCar.transform.position.z);
+            int donuts = PlayerProfile.instance.Donuts;
+            string view = null;
+            for (int i = 0; i < 100 && opponent != null; i++) {
+                var car = GamePlay.playerCar;
+                int lane = opponent.GetComponent<CarController>().ClosestLane;
+                view = Play.Do(host, lane < car.CurrentLaneIndex ? "swipe left" : lane > car.CurrentLaneIndex ? "swipe right" : "wait 0.1");
+            }
+            Assert.True(opponent == null);
+            Assert.Contains("GamePersuitComplete", view);
+            Assert.True(PlayerProfile.instance.Donuts >= donuts + 5);
         }
 
         // A crash into traffic ends the run on the best screen; next shows the result, and
@@ -94,8 +112,7 @@ namespace Tests
         public void CrashEndsTheRunThenResultAndRestart() {
             var host = Running();
             var car = PlayerProfile.instance.SelectedCar;
-            for (int i = 0; i < 60 && GamePlay.state == GamePlay.State.PlayingGame; i++) Play.Do(host, i % 2 == 0 ? "swipe left" : "swipe right", "wait 1");
-            var view = Play.Do(host, "wait 6");
+            var view = Play.Crash(host);
             int score = GamePlay.score;
             Assert.Equal(GamePlay.State.WaitingRestart, GamePlay.state);
             Assert.Contains("screen: BestScreen", view);
@@ -109,6 +126,16 @@ namespace Tests
             Assert.Equal(GamePlay.State.WaitingPlayingGame, GamePlay.state);
             Assert.Equal(car, GamePlay.playerCar.name.Replace("(Clone)", ""));
             Assert.Equal(0, GamePlay.score);
+            // The traffic of score 0 is spawned from the first metre, as in the first run.
+            Assert.True(TrafficGenerator.instance.TrafficDensity > 0f);
+
+            // Every crash throws sparks, also once all the pooled spark systems have been used.
+            for (int i = 0; i < 11; i++) {
+                Play.Do(host, "tap TapToPlayButton");
+                if (Play.Crash(host).Contains("screen: BestScreen")) Play.Do(host, "tap next");
+                Play.Do(host, "tap restartBtn", "wait 0.5");
+            }
+            Assert.Empty(Engine.exceptions);
         }
 
         // A screen button opens its screen; the back widget and the back key return to the
