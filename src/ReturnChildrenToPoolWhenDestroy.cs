@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Sits on an object that pooled children were lent to. When the object is destroyed, the children
-/// still under it go back under their pool owners instead of being destroyed with it.
+/// still below it, at any depth, go back under their pool owners instead of being destroyed with it.
 /// </summary>
 public class ReturnChildrenToPoolWhenDestroy : MonoBehaviour
 {
@@ -26,7 +26,7 @@ public class ReturnChildrenToPoolWhenDestroy : MonoBehaviour
     {
         // Children that have moved on since are forgotten, so the list stays short on objects that
         // live long.
-        _children.RemoveAll(a => a.Key == null || a.Key == child || a.Key.transform.parent != transform);
+        _children.RemoveAll(a => a.Key == null || a.Key == child || !a.Key.transform.IsChildOf(transform));
         _children.Add(new KeyValuePair<GameObject, GameObject>(child, poolOwner));
     }
 
@@ -36,7 +36,7 @@ public class ReturnChildrenToPoolWhenDestroy : MonoBehaviour
         {
             GameObject child = entry.Key;
             GameObject owner = entry.Value;
-            if (child != null && owner != null && child.transform.parent == transform)
+            if (child != null && owner != null && child.transform.IsChildOf(transform))
             {
                 child.transform.SetParent(owner.transform, true);
             }

@@ -152,6 +152,14 @@ namespace Tests
             Assert.Contains("donuts " + PlayerProfile.instance.Donuts, host.Look());
             Assert.True(Until(host, () => !capias.running, 15f));
             Assert.False(car.gameObject.activeSelf);
+            // The sparks lent to the car at the ram sit under its jitter node since; they come
+            // back to their pool when the restart replaces the car, so the next crash has sparks.
+            // The shield kept up above wears off first, or the brakes bring no penalty car.
+            Play.Do(host, "wait 1");
+            if (Play.Crash(host).Contains("screen: BestScreen")) Play.Do(host, "tap next");
+            Play.Do(host, "tap restartBtn", "wait 0.5", "tap TapToPlayButton");
+            Play.Crash(host);
+            Assert.Empty(Engine.exceptions);
         }
 
         [Fact]

@@ -35,6 +35,12 @@ namespace UnityEngine
 
         public int childCount { get { return m_Children.Count; } }
 
+        // As in the engine, a transform counts as a child of itself.
+        public bool IsChildOf(Transform p) {
+            for (var t = this; t != null; t = t.m_Parent) if (t == p) return true;
+            return false;
+        }
+
         public Matrix4x4 localToWorldMatrix {
             get {
                 var local = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
