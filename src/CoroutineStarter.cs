@@ -64,10 +64,16 @@ public class CoroutineStarter : MonoBehaviour
     }
 
     /// <summary>
-    /// A stopped routine never reaches the wrapper's cleanup, so its entry is removed here.
+    /// A stopped routine never reaches the wrapper's cleanup, so its entry is removed here. The
+    /// wrapper runs the routine as a coroutine of its own, which is stopped too.
     /// </summary>
     private void _StopCoroutine(Coroutine coroutine) {
+        IEnumerator enumerator;
+        coroutines.TryGetValue(coroutine, out enumerator);
         coroutines.Remove(coroutine);
         base.StopCoroutine(coroutine);
+        if (enumerator != null) {
+            base.StopCoroutine(enumerator);
+        }
     }
 }

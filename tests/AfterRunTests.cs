@@ -192,5 +192,17 @@ namespace Tests
             Assert.Contains("2) Road Game: Donuts for a video are waiting", view);
             Assert.Contains("screen: NoVideo", Play.Do(host, "notification tap 2"));
         }
+
+        // Reminders tapped during a run wait for its end, and the later tap replaces the earlier:
+        // only the video path opens, and a gift taken afterwards returns to the result screen.
+        [Fact]
+        public void ALaterReminderTapReplacesTheDetourWaitingForTheRunToEnd() {
+            var host = Play.ToMainScreen();
+            Play.Do(host, "tap TapToPlayButton", "wait 2", "focus off", "notification tap 1", "focus off", "notification tap 2", "tap button", "wait 4");
+            Assert.Contains("screen: NoVideo", Play.Crash(host));
+            Assert.Contains("screen: ResultScreen", Play.Do(host, "key escape"));
+            Play.Do(host, "tap universalBtn", "tap touchAreaGetGift");
+            Assert.Contains("screen: ResultScreen", Play.Do(host, "wait 6"));
+        }
     }
 }

@@ -30,6 +30,13 @@ namespace UnityEngine
             if (c != null && c.m_Owner == owner) Finish(c);
         }
 
+        // By enumerator, the coroutine started with that enumerator stops.
+        public static void Stop(MonoBehaviour owner, IEnumerator routine) {
+            foreach (var c in s_All.ToArray()) {
+                if (c.m_Owner == owner && c.m_Stack.Count > 0 && c.m_Stack.ToArray()[c.m_Stack.Count - 1] == routine) Finish(c);
+            }
+        }
+
         // By name, only the coroutines started by name stop.
         public static void Stop(MonoBehaviour owner, string methodName) {
             foreach (var c in s_All.ToArray()) {

@@ -31,6 +31,8 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine); }
 
+        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
+
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
 
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
