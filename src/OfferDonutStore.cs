@@ -75,6 +75,7 @@ public class OfferDonutStore : SingletonMonoBehaviour<OfferDonutStore>
             }
             return;
         }
+        InAppStore.OnPurchaseEvent -= onPurchaseResult;
         InAppStore.OnPurchaseEvent += onPurchaseResult;
         callbackCached = callback;
         InAppStore.PurchaseVirtualGood(offer.productMarketId, string.Empty);

@@ -147,7 +147,8 @@ namespace Tests
             Assert.Contains("screen: OfferDonuts", view);
             Assert.Equal(0, profile.Donuts);
 
-            Play.Do(host, "tap truckBuyBtn");
+            // A second tap while the market's sheet is open.
+            Play.Do(host, "tap truckBuyBtn", "tap truckBuyBtn");
             SoomlaStore.CompletePurchaseForTest("donuts_truck");
             view = Play.Do(host, "wait 1");
             Assert.Equal(5000, profile.Donuts);
