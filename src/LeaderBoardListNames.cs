@@ -87,7 +87,11 @@ public class LeaderBoardListNames : MonoBehaviour
 
 	private void OnEnable()
 	{
-		UpdateUsersList();
+		// Before the first SetUsers there is nothing to list; Start leaves the rows empty.
+		if (usersInfo != null)
+		{
+			UpdateUsersList();
+		}
 	}
 
 	private void OnDisable()

@@ -149,9 +149,11 @@ namespace Tests
 
             Play.Do(host, "tap LeaderBoardButton");
             var board = ScreenController.instance.currentScreen.GetComponentInChildren<LeaderBoardVkBoard>(true);
-            board.SetUsers(scores.friendsData);
+            // As on the screen, the board shows when the load ends, before its users are set.
             board.gameObject.SetActive(true);
+            board.SetUsers(scores.friendsData);
             var view = Play.Do(host, "look");
+            Assert.Empty(Engine.exceptions);
             Assert.Contains("nameLabel \"1. Ann \", placeLabel \"1\", scoreLabel \"300\", nameLabel \"2. Bob \", placeLabel \"2\", scoreLabel \"120\"", view);
             Assert.DoesNotContain("userStats", view);
 
