@@ -25,6 +25,7 @@ public class VkAppFriendsLoader
 	/// </summary>
 	public IEnumerator Load(VkRequestType vkRequestType, int count, int offset)
 	{
+		Error = null;
 		var isLoad = true;
 		var url = string.Empty;
 		switch(vkRequestType)

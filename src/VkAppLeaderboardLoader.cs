@@ -18,6 +18,7 @@ public class VkAppLeaderboardLoader
 
 	public IEnumerator Load(VkLeaderBoardType vkLeaderBoardType, bool global)
 	{
+		Error = null;
 		_isloading = true;
 
 		string url = string.Format("apps.getLeaderboard?type={0}&global={1}&extended={2}", vkLeaderBoardType.ToVkApiString(), global ? 1 : 0, 1);

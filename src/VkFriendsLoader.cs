@@ -18,6 +18,7 @@ public class VkFriendsLoader
 
 	public IEnumerator Load(int count, int offset)
 	{
+		Error = null;
 		_isloading = true;
 		string url = string.Format("friends.get?order=name&count={0}&offset={1}&fields=photo_200", count, offset);
 		var request = new VkUnityPlugin.VKRequest

@@ -17,6 +17,7 @@ public class VkGroupJoinLoader
 
 	public IEnumerator Join(string groupId)
 	{
+		Error = null;
 		_isloading = true;
 		string url = string.Format("groups.join?group_id={0}", groupId);
 		var request = new VkUnityPlugin.VKRequest

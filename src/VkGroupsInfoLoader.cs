@@ -19,6 +19,7 @@ public class VkGroupsInfoLoader
 
 	public IEnumerator Load(IEnumerable<string> ids)
 	{
+		Error = null;
 		isLoading = true;
 		string url = string.Format("groups.getById?group_ids={0}&fields=photo_200", 
 			string.Join(",", ids.ToArray()));

@@ -10,6 +10,7 @@ public class VkSendAppEventLoader
 
 	public IEnumerator Send(string userId, int eventId)
 	{
+		Error = null;
 		if (eventId < 2)
 		{
 			Error = "Event id must be biggest then 2!" ;

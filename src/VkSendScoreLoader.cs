@@ -10,6 +10,7 @@ public class VkSendScoreLoader
 
 	public IEnumerator Send(string userId, int score)
 	{
+		Error = null;
 		bool isLoad = true;
 		string url = string.Format("secure.addAppEvent?user_id={3}&activity_id={0}&value={1}&client_secret={2}", 2, score, VkUnityPlugin.VkApi.VkSetts.clientSecret, userId);
 		if (string.IsNullOrEmpty(VkUnityPlugin.VkApi.CurrentToken.secure_token))

@@ -11,6 +11,7 @@ public class VkUserScoreLoader
 
 	public IEnumerator Load(string id)
 	{
+		Error = null;
 		bool isLoad = true;
 		string url = string.Format("apps.getScore?user_id={0}", id);
 		VkUnityPlugin.VKRequest request = new VkUnityPlugin.VKRequest

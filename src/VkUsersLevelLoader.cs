@@ -12,6 +12,7 @@ public class VkUsersLevelLoader
 
 	public IEnumerator Send(IEnumerable<string> ids)
 	{
+		Error = null;
 		bool isLoad = true;
 		string url = string.Format("secure.getUserLevel?user_ids={0}&client_secret={1}", string.Join(",", ids.ToArray()), VkUnityPlugin.VkApi.VkSetts.clientSecret);
 		if (string.IsNullOrEmpty(VkUnityPlugin.VkApi.CurrentToken.secure_token))

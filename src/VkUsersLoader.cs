@@ -12,6 +12,7 @@ public class VkUsersLoader
 
 	public IEnumerator Load(IEnumerable<string> ids = null)
 	{
+		Error = null;
 		bool isLoad = true;
 		string url = string.Empty;
 		if (ids == null)

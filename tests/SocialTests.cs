@@ -187,11 +187,13 @@ namespace Tests
         }
 
         // Each VK loader reads the response shape of its method; a wrong shape or a failed call
-        // becomes its Error, and the secure calls stop without a secure token.
+        // becomes its Error, a later load clears it, and the secure calls stop without a secure
+        // token.
         [Fact]
         public void VkLoadersReadTheirShapes() {
             Play.Start(Play.NewDataFolder());
             var friends = new VkAppFriendsLoader();
+            Run(friends.Load(VkRequestType.Request, 300, 0));
             VkApi.AnswerNextForTest("{\"response\":{\"count\":40,\"items\":[{\"id\":3,\"first_name\":\"Ann\",\"photo_100\":\"p\"}]}}");
             Run(friends.Load(VkRequestType.Request, 300, 0));
             Assert.Null(friends.Error);
@@ -199,8 +201,10 @@ namespace Tests
             Assert.Equal("p", friends.VkUserList[0].photo_100);
 
             var board = new VkAppLeaderboardLoader();
+            Run(board.Load(VkLeaderBoardType.Score, false));
             VkApi.AnswerNextForTest("{\"response\":{\"count\":2,\"items\":[{\"user_id\":3,\"score\":90},{\"user_id\":4,\"score\":40}],\"profiles\":[{\"id\":3,\"first_name\":\"Ann\",\"last_name\":\"Lee\"},{\"id\":4,\"first_name\":\"Bob\"}]}}");
             Run(board.Load(VkLeaderBoardType.Score, false));
+            Assert.Null(board.Error);
             Assert.Equal(new long[] { 3, 4 }, board.UserWithLevelList.ConvertAll(u => u.Id));
             Assert.Equal("Lee", board.UserWithLevelList[0].LastName);
             Assert.Equal(90, board.UserWithLevelList[0].Score);
