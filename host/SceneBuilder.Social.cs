@@ -158,7 +158,8 @@ namespace Host
             return stats;
         }
 
-        // The share intent the game handed to Android last: its subject and the picture's file.
+        // The share intent the game handed to Android last: its subject, the picture's file and
+        // the intent's type.
         private static string SharedLine() {
             var calls = AndroidJavaObject.s_Calls;
             var start = calls.FindLast(c => c.methodName == "startActivity");
@@ -172,7 +173,8 @@ namespace Host
                 if (parse != null) file = (string)parse.args[0];
                 else if (c.args[1] is string) subject = (string)c.args[1];
             }
-            return "shared: \"" + subject + "\" " + file;
+            var type = calls.FindLast(c => c.target == intent && c.methodName == "setType");
+            return "shared: \"" + subject + "\" " + file + (type == null ? "" : " as " + type.args[0]);
         }
     }
 }

@@ -85,9 +85,9 @@ public static class ShareController
 
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), _body);
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), msg);
-        // Setting the type again replaces image/png, so the intent is sent as text/plain with the
-        // stream extra attached.
-        intentObject.Call<AndroidJavaObject>("setType", "text/plain");
+        // The type set again is still the picture's, so receiving apps take the attached stream
+        // as an image.
+        intentObject.Call<AndroidJavaObject>("setType", "image/png");
 
         AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

@@ -67,7 +67,7 @@ namespace Tests
             Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(shots[0])[..4]);
             Assert.Contains("PolaroidFrame", view);
             Assert.Contains("scoreTxt \"" + PlayerProfile.instance.TopScore + "\"", view);
-            Assert.Contains("shared: \"NEW HIGH SCORE!\" file://" + shots[0], view);
+            Assert.Contains("shared: \"NEW HIGH SCORE!\" file://" + shots[0] + " as image/png", view);
             // Left open, the polaroid shows the next run's new best.
             var first = PlayerProfile.instance.TopScore;
             Play.Do(host, "tap restartBtn", "wait 1", "tap TapToPlayButton", "wait 6");
