@@ -66,8 +66,9 @@ public class VkFriendRequestItem : MonoBehaviour
             _addButton.gameObject.SetActive(false);
         }
 
+        // Started by name, so the stop by name above halts the previous user's download.
         StopCoroutine("LoadAvatarAsync");
-        StartCoroutine(LoadAvatarAsync());
+        StartCoroutine("LoadAvatarAsync");
     }
 
     private void SetInvitedState(bool invited)

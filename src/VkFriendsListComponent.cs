@@ -168,10 +168,11 @@ public class VkFriendsListComponent : MonoBehaviour
             }
 
             // Fetches the next page once the row is within 150 users of the loaded end, half of a
-            // 300-user page.
-            if (index >= _offset - 150)
+            // 300-user page, unless a page is still loading. Started by name, so LoadStartFriends
+            // can stop it.
+            if (index >= _offset - 150 && !IsLoading)
             {
-                StartCoroutine(LoadMoreFriends());
+                StartCoroutine("LoadMoreFriends");
             }
 
             VKUser user = null;
