@@ -93,10 +93,10 @@ public static class AndroidApplicationDialog
 		// invoke and clear handler
 		if(onResultCached != null)
 		{
-			onResultCached(result);
-			// Cleared after the call, so a handler that calls Show again has its new handler wiped
-			// here.
+			// Cleared before the call, so a handler that calls Show again keeps its new handler.
+			var onResult = onResultCached;
 			onResultCached = null;
+			onResult(result);
 		}
 	}
 	
