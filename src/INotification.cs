@@ -25,8 +25,8 @@ public class INotification : MonoBehaviour
     string notificationsProfileName;
 
     /// <summary>
-    /// Static registry of every instance ever woken; entries are never removed, so a clicked id is
-    /// matched against all of them.
+    /// Static registry of every instance woken and not yet destroyed, so a clicked id is matched
+    /// against the live reminders only.
     /// </summary>
     static readonly List<INotification> allnotifications = new List<INotification>();
 
@@ -80,6 +80,11 @@ public class INotification : MonoBehaviour
     void Awake()
     {
         allnotifications.Add(this);
+    }
+
+    void OnDestroy()
+    {
+        allnotifications.Remove(this);
     }
 
     protected virtual void OnNotificationClicked_Impl()
