@@ -6,8 +6,8 @@ public class VkHelper
 {
 	public static bool IsNeedShowLoginScreen()
 	{
-      // Dereferences VkApiInstance without a null check, unlike TrySubmitScore.
-      if (VkApi.VkApiInstance.IsUserLoggedIn)
+      // A missing VkApiInstance counts as logged out, as in TrySubmitScore.
+      if (VkApi.VkApiInstance && VkApi.VkApiInstance.IsUserLoggedIn)
            return false;
       return true;
    }
