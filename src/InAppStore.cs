@@ -37,6 +37,9 @@ public class InAppStore : MonoBehaviour {
         if (storeAssets == null)
             DontDestroyOnLoad(gameObject);
 
+        StoreEvents.OnMarketPurchase              -= OnMarketPurchase;
+        StoreEvents.OnMarketPurchaseCancelled     -= OnMarketPurchaseCancelled;
+        StoreEvents.OnUnexpectedStoreError        -= OnUnexpectedStoreError;
         StoreEvents.OnMarketPurchase              += OnMarketPurchase;
         StoreEvents.OnMarketPurchaseCancelled     += OnMarketPurchaseCancelled;
         StoreEvents.OnUnexpectedStoreError        += OnUnexpectedStoreError;
@@ -102,11 +105,14 @@ public class InAppStore : MonoBehaviour {
     public static void Init(VirtualGood[] goods, int version) {
 
         foreach (VirtualGood good in goods) {
-            inapps.Add (good.ItemId, good);
+            inapps[good.ItemId] = good;
         }
 
         storeAssets = new StoreAssetsImpl(new VirtualCurrencyPack[0], goods, version);
 
+		SoomlaStore.OnPurchaseEncrypted   -= OnPurchaseEncrypted;
+		SoomlaStore.OnPurchaseValidated   -= OnPurchaseValidated;
+		SoomlaStore.OnPurchaseValidateFailed-= OnPurchaseValidateFailed;
 		SoomlaStore.OnPurchaseEncrypted   += OnPurchaseEncrypted;
 		SoomlaStore.OnPurchaseValidated   += OnPurchaseValidated;
 		SoomlaStore.OnPurchaseValidateFailed+= OnPurchaseValidateFailed;
