@@ -75,13 +75,13 @@ public class SocialHelper : MonoBehaviour
 			platform.saveDescr = saveDescr;
 			platform.savedImage = savedImage;
 			print("Social: inited");
+			// The load keeps the helper busy, so the sign-in on start follows it as its callback.
 			if (cloudSaveEnabled)
 			{
 				print("Social: platform.LoadFromCloud");
-				StartProcess(platform.LoadFromCloud(false));
+				StartProcess(platform.LoadFromCloud(false), signInOnStart ? AssociateWithGameNetwork : (System.Action)null);
 			}
-
-			if (signInOnStart)
+			else if (signInOnStart)
 				AssociateWithGameNetwork();
 		}
 	}
