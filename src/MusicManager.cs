@@ -128,7 +128,11 @@ public class MusicManager : SingletonMonoBehaviour<MusicManager>
 
         for (int i = 0; i < bgmAudioSource.Length; i++)
         {
-            // Sources are created on each enable, so a disable and enable adds new child objects.
+            // Sources are created on each enable; those of an earlier enable are destroyed first.
+            if (bgmAudioSource[i] != null)
+            {
+                Destroy(bgmAudioSource[i].gameObject);
+            }
             GameObject go2 = new GameObject ("bgm", typeof(AudioSource));
             go2.transform.parent = transform;
 
@@ -177,14 +181,17 @@ public class MusicManager : SingletonMonoBehaviour<MusicManager>
                 audioPositions[ currentMusic ] = new Tuple<AudioClip, float>(bgmAudioSource[ 0 ].clip, bgmAudioSource[ 0 ].time);
             }
             currentMusic = nedeedMusic;
+            isSecondBgmEnable = currentMusic == pursuitMusic;
             UpdateBgmAudioClipPool ();
             StartBgmCrossFade ( bgmCrossFadeTime );
 
             if (currentMusic.savePosition && audioPositions.ContainsKey( currentMusic ))
             {
                 // Applied after StartBgmCrossFade so the restored clip and time overwrite the
-                // random clip it chose.
+                // random clip it chose. Another clip stops the source, so it is played again
+                // before the time is set.
                 bgmAudioSource[ 1 ].clip = audioPositions[ currentMusic ]._1;
+                bgmAudioSource[ 1 ].Play ();
                 bgmAudioSource[ 1 ].time = audioPositions[ currentMusic ]._2;
             }
         }
@@ -227,9 +234,9 @@ public class MusicManager : SingletonMonoBehaviour<MusicManager>
             // fading
             float delta = bgmAudioSource[0].volume > resultMusicVolume ? -1f : 1f;
             // Moves the volume toward the target at full range per fade time, for example 1 per
-            // 0.3 s.
+            // 0.3 s, and stops at the target.
             float bgmVolume = delta*Time.deltaTime/bgmCrossFadeTime;
-            bgmAudioSource[0].volume += bgmVolume;
+            bgmAudioSource[0].volume = delta > 0f ? Mathf.Min(bgmAudioSource[0].volume + bgmVolume, resultMusicVolume) : Mathf.Max(bgmAudioSource[0].volume + bgmVolume, resultMusicVolume);
         }
 
         // Starts fading into the next clip early enough that it ends when the current clip ends.

@@ -104,12 +104,13 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>, ISerialization
 	protected override void OnDisable()
 	{
 		// Reset moves every active source into the inactive list first, so the loop below reaches
-		// the whole pool.
+		// the whole pool; OnEnable fills the emptied pool again.
 		this.Reset();
 		foreach (AudioSource o in this.inactiveSourcesList)
 		{
-			UnityEngine.Object.DestroyImmediate(o);
+			UnityEngine.Object.DestroyImmediate(o.gameObject);
 		}
+		this.inactiveSourcesList.Clear();
 		base.OnDisable();
 	}
 
@@ -164,7 +165,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>, ISerialization
 	public AudioSource PlaySfx2D(AudioClip clip, bool loop = false)
 	{
 		bool loop2 = loop;
-		return this.PlaySfxInternal(clip, default(Vector3), null, 1f, loop2);
+		return this.PlaySfxInternal(clip, default(Vector3), null, 0f, loop2);
 	}
 
 	public AudioSource PlaySfxOrChangeVolumeAndPitch(SoundEffect effect, float mulVolume = 1f, float addVolume = 0f, float mulPitch = 1f, float addPitch = 0f)
@@ -234,8 +235,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>, ISerialization
 		audioSource.clip = clip;
 		if (parent != null)
 		{
-			// Attached sources move with the parent until Reset or OnDisable moves them back under
-			// the manager. Deactivate alone leaves them under that parent.
+			// Attached sources move with the parent until Deactivate, Reset or OnDisable moves them
+			// back under the manager.
 			audioSource.transform.parent = parent;
 		}
 		audioSource.transform.localPosition = localPosition;
@@ -285,6 +286,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>, ISerialization
 		this.activeSourcesList.Remove(source);
 		this.inactiveSourcesList.Add(source);
 		source.gameObject.SetActive(false);
+		source.transform.parent = base.transform;
 	}
 
 	private void LateUpdate()

@@ -97,19 +97,21 @@ namespace Tests
             Assert.False(screen.transform.Find("LanguageRU").GetComponent<Animator>().GetBool("toggle"));
         }
 
+        // In a run the siren is on, so the pursuit music plays with its own pitch curve.
         [Fact]
         public void MusicPitchFollowsTheCarSpeedInARun() {
             var host = Play.ToMainScreen();
             Assert.Contains("pitch 1.00", Play.Do(host, "wait 1"));
             var view = Play.Do(host, "tap TapToPlayButton", "wait 3");
-            var curve = (AnimationCurve)SceneBuilder.Get(MusicManager.instance, "playerCarSpeedToPitch");
+            var curve = (AnimationCurve)SceneBuilder.Get(MusicManager.instance, "playerCarSpeedToPitchPursuit");
             var pitch = curve.Evaluate(GamePlay.playerCar.SpeedInKmH).ToString("0.00", CultureInfo.InvariantCulture);
             Assert.Equal(GamePlay.State.PlayingGame, GamePlay.state);
-            Assert.Contains("pitch " + pitch, view);
+            Assert.Contains("[pursuitMusic] pitch " + pitch, view);
         }
 
         // Road-event music comes first (the big donut's before the UFO's), then pursuit while the
-        // siren is on, then the normal music.
+        // siren is on, then the normal music, which goes on where it was left when it keeps its
+        // position.
         [Fact]
         public void MusicIsChosenByPriority() {
             var host = Play.ToMainScreen();
@@ -117,7 +119,11 @@ namespace Tests
             events.SetActive(false);
             var ufo = events.AddComponent<UfoRoadEventManager>();
             var donut = events.AddComponent<BigDonutRoadEventManager>();
+            ((MusicManager.MusicData)SceneBuilder.Get(MusicManager.instance, "normalMusic")).savePosition = true;
             Assert.Contains("music unmuted [normalMusic", Play.Do(host, "wait 1"));
+            var left = ((AudioSource[])SceneBuilder.Get(MusicManager.instance, "bgmAudioSource"))[0];
+            var clip = left.clip;
+            var time = left.time;
 
             GamePlay.playerCar.NotifyOpponentAppear();
             Assert.Contains("[pursuitMusic]", Play.Do(host, "wait 1"));
@@ -129,8 +135,13 @@ namespace Tests
             Assert.Contains("[ufoMusic]", Play.Do(host, "wait 1"));
             MusicManager.StopMusicRoadEvent(ufo);
             Assert.Contains("[pursuitMusic]", Play.Do(host, "wait 1"));
+            // A seed whose draw for the returning music is the other normal track, which the saved
+            // one replaces; the saved track then plays on through the whole second.
+            UnityEngine.Random.InitState(0);
             GamePlay.playerCar.NotifyOpponentDisappear();
-            Assert.Contains("music unmuted [normalMusic", Play.Do(host, "wait 1"));
+            Assert.Contains("music unmuted [" + clip.name + "]", Play.Do(host, "wait 1"));
+            var back = ((AudioSource[])SceneBuilder.Get(MusicManager.instance, "bgmAudioSource"))[0];
+            Assert.InRange(back.time, time + 0.95f, time + 1.05f);
         }
     }
 }

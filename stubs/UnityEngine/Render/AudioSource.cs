@@ -22,11 +22,11 @@ namespace UnityEngine
 
         private AudioSource() { s_Sources.Add(this); }
 
-        // A new clip starts from its beginning.
+        // Another clip stops the source, as in the engine, and starts from its beginning.
         public AudioClip clip {
             get { return m_Clip; }
             set {
-                if (!ReferenceEquals(value, m_Clip)) m_Time = 0f;
+                if (!ReferenceEquals(value, m_Clip)) Stop();
                 m_Clip = value;
             }
         }
