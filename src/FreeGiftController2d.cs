@@ -27,6 +27,7 @@ public class FreeGiftController2d : MonoBehaviour
     [SerializeField]
     private float donutSpeed = 1;
 
+    private bool stopped;
     private List<GameObject> donuts = new List<GameObject>();
     private List<Vector3> donutsStartPositions = new List<Vector3>();
     
@@ -109,6 +110,7 @@ public class FreeGiftController2d : MonoBehaviour
     IEnumerator _Play(int donutsCount, System.Action onStartAnimation, System.Action onFinishAnimation)
     {
         isPlaying = true;
+        stopped = false;
         if (prizeboxAnimator)
         {
             prizeboxAnimator.SetTrigger("open");
@@ -140,7 +142,8 @@ public class FreeGiftController2d : MonoBehaviour
             child.SetActive(true);
             var donut = child.GetComponent<DonutMover>();
             donut.style = donutStyle;
-            donut.speed = donutSpeed;
+            // Donuts launched after StopAnimation finish their move at once too.
+            donut.speed = stopped ? float.MaxValue : donutSpeed;
             donut.MoveTo(destination, pointer =>
             {
                 pointer.gameObject.SetActive(false);
@@ -171,6 +174,7 @@ public class FreeGiftController2d : MonoBehaviour
 
     public void StopAnimation()
     {
+        stopped = true;
         foreach (Transform donut in donutAll.transform)
         {
             // Makes every donut, the pattern included, finish its move at once. The finish steps

@@ -33,10 +33,11 @@ public class IScreen : MonoBehaviour
     public bool showWidgetOffer { get { return _showWidgetOffer; } }
 
     /// <summary>
-    /// Adds the component on first use when it is missing, so callers never get null.
+    /// Adds the component on first use when it is missing, so callers never get null. The engine's
+    /// own null test is used, since GetComponent may return a fake-null object in the editor.
     /// </summary>
-    public ScreenInput input { get { return GetComponent<ScreenInput>() ?? gameObject.AddComponent<ScreenInput>(); } }
-    public SoundByEvent sound { get { return GetComponent<SoundByEvent>() ?? gameObject.AddComponent<SoundByEvent>(); } }
+    public ScreenInput input { get { var c = GetComponent<ScreenInput>(); return c ? c : gameObject.AddComponent<ScreenInput>(); } }
+    public SoundByEvent sound { get { var c = GetComponent<SoundByEvent>(); return c ? c : gameObject.AddComponent<SoundByEvent>(); } }
 
     private static readonly WaitForFixedUpdate _waitForFixedUpdate = new WaitForFixedUpdate();
     private static readonly int animatorOutHash = Animator.StringToHash("out");
@@ -64,7 +65,9 @@ public class IScreen : MonoBehaviour
     {
         // Looks on this object first, then children, then parents; with no panel anywhere the
         // depth stays unchanged.
-        var uiPanel = GetComponent<UIPanel>() ?? GetComponentInChildren<UIPanel>() ?? GetComponentInParent<UIPanel>();
+        var uiPanel = GetComponent<UIPanel>();
+        if (!uiPanel)
+            uiPanel = GetComponentInChildren<UIPanel>() ?? GetComponentInParent<UIPanel>();
         if (uiPanel)
             uiPanel.depth = depth;
     }

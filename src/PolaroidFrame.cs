@@ -13,6 +13,7 @@ public class PolaroidFrame : MonoBehaviour
     private bool showOnEnable;
     [SerializeField]
     private UITexture frameTexture;
+    private bool showsScreenshot;
 
     void OnEnable()
     {
@@ -22,9 +23,10 @@ public class PolaroidFrame : MonoBehaviour
 
     void OnDisable()
     {
-        // Releases the shared flag and the texture. The null check covers the controller being
-        // destroyed first during teardown.
-        isShowScreenshot = false;
+        // Releases the shared flag, if this frame holds it, and the texture. The null check covers
+        // the controller being destroyed first during teardown.
+        if (showsScreenshot)
+            isShowScreenshot = showsScreenshot = false;
         if (SingletonMonoBehaviour<ScreenshotController>.instance != null)
         {
             SingletonMonoBehaviour<ScreenshotController>.instance.Detach(frameTexture);
@@ -39,7 +41,7 @@ public class PolaroidFrame : MonoBehaviour
             if (isShowScreenshot)
                 return;
             
-            isShowScreenshot = true;
+            isShowScreenshot = showsScreenshot = true;
 
             SingletonMonoBehaviour<ScreenshotController>.instance.Attach(frameTexture);
 
@@ -48,7 +50,8 @@ public class PolaroidFrame : MonoBehaviour
         }
         else
         {
-            isShowScreenshot = false;
+            if (showsScreenshot)
+                isShowScreenshot = showsScreenshot = false;
             // The texture is only cleared here. Attachment to the controller is released in
             // OnDisable.
             frameTexture.mainTexture = null;

@@ -68,13 +68,14 @@ public class ResultScreenButtonContainer : MonoBehaviour
     {
         button.gameObject.SetActive(true);
         Debug.LogFormat("{0}  {1} ", name, type);
-        // Each matching child picks up another OnChangeType handler on every call; none is
-        // removed. The collider follows the new button's clickability.
+        // Each matching child holds this OnChangeType handler once, however often it is shown.
+        // The collider follows the new button's clickability.
         foreach (var b in cachedbuttons)
         {
             if (b.type == type)
             {
                 _currentButton = b;
+                _currentButton.OnChangeType -= OnChangeButtonType;
                 _currentButton.OnChangeType += OnChangeButtonType;
 
                 button.GetComponent<Collider>().enabled = _currentButton.isClickable;

@@ -46,7 +46,8 @@ public class ResultScreenButtonManager : MonoBehaviour
         middleFX = false;
         bottomFX = false;
 
-        topFx = topButton.isClickable;
+        // A hidden top slot keeps its last button, so it counts only while shown.
+        topFx = showTop && topButton.isClickable;
         // Only the topmost clickable slot gets FX.
         middleFX = !topFx && middleButton.isClickable;
         bottomFX = !topFx && !middleFX && bottomButton.isClickable;

@@ -49,5 +49,10 @@ public static class Screenshot
             callback (texture);
             callback = null;
         }
+        else
+        {
+            // Nobody takes this texture, so it is freed here.
+            UnityEngine.Object.Destroy(texture);
+        }
     }
 }

@@ -74,6 +74,7 @@ public class ScreenshotController : SingletonMonoBehaviour<ScreenshotController>
 			// ReadPixels reads the active render texture, so it is swapped in and then restored.
 			RenderTexture.active = _canvas;
 			_texture2D.ReadPixels(new Rect(0, 0, _canvas.width, _canvas.height), 0, 0);
+			_texture2D.Apply();
 			RenderTexture.active = oldRenderTexture;
             for (var i = 0; i < _uiTextures.Count; i++)
             {
@@ -87,8 +88,12 @@ public class ScreenshotController : SingletonMonoBehaviour<ScreenshotController>
 	
 	public Texture2D GetTexture2D()
 	{
-		// Drops the reference without destroying it, forcing a fresh copy. The previous copy stays
-		// with its UITextures.
+		// Destroys the previous copy, forcing a fresh one. CreateTexture2D hands the new copy to
+		// every attached UITexture.
+		if (_texture2D != null)
+		{
+			DestroyImmediate(_texture2D);
+		}
 		_texture2D = null;
 		CreateTexture2D();
 		return _texture2D;
