@@ -36,11 +36,7 @@ namespace Host
             ScreenSetup[typeof(FreeGiftScreen)] = screen => {
                 Set(screen, "giftController", GiftBox(screen.transform));
                 Set(screen, "touchAreaGetGift", Go("touchAreaGetGift", screen.transform, typeof(BoxCollider)));
-                // The scene wires the skip by name to the screen's private handler.
-                var stop = Go("touchAreaStopAnimation", screen.transform, typeof(BoxCollider)).AddComponent<UIButtonMessage>();
-                stop.target = screen.gameObject;
-                stop.functionName = "StopAnimationAndCollectGift";
-                Set(screen, "touchAreaStopAnimation", stop.gameObject);
+                Set(screen, "touchAreaStopAnimation", Go("touchAreaStopAnimation", screen.transform, typeof(BoxCollider)));
                 var root = Go("donutsRoot", screen.transform);
                 root.SetActive(false);
                 Set(screen, "donutsRoot", root);

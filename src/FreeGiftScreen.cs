@@ -37,6 +37,7 @@ public class FreeGiftScreen : IScreen
 	void Awake ()
 	{
 		UIEventListener.Get(touchAreaGetGift).onClick += onTouchAreaGetGiftClick;
+		UIEventListener.Get(touchAreaStopAnimation).onClick += go => StopAnimationAndCollectGift();
 	}
 
 	private void CollectGift()

@@ -55,10 +55,10 @@ namespace Tests
         [Fact]
         public void TappingDuringTheGiftAnimationSkipsIt() {
             var host = OnResultScreen();
-            Play.Do(host, "tap universalBtn", "tap touchAreaGetGift", "wait 1.7");
+            Play.Do(host, "tap universalBtn", "tap touchAreaGetGift", "wait 0.7");
             Assert.Equal(100, PlayerProfile.instance.Donuts);
             Assert.Contains("screen: FreeGifts", Play.Do(host, "tap touchAreaStopAnimation"));
-            Assert.Contains("screen: ResultScreen", Play.Do(host, "wait 1.2"));
+            Assert.Contains("screen: ResultScreen", Play.Do(host, "wait 0.9"));
             Assert.Equal(100, PlayerProfile.instance.Donuts);
         }
 
