@@ -183,7 +183,7 @@ public class BigDonutAnimationController : MonoBehaviour
 
     private int GetNextLaneIndex()
     {
-        // Upper bound is exclusive, hence +1; the result is not clamped to the lane count.
-        return _currentLine + Random.Range(-_maxLineMoveByOneJump, _maxLineMoveByOneJump + 1);
+        // Upper bound is exclusive, hence +1; the result is clamped to the lane count.
+        return Mathf.Clamp(_currentLine + Random.Range(-_maxLineMoveByOneJump, _maxLineMoveByOneJump + 1), 0, _lineCount - 1);
     }
 }

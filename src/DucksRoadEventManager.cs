@@ -122,8 +122,7 @@ public class DucksRoadEventManager : RoadEventManagerAbstract
         // Animation speed is raised to fit the crossing into the arrival time, but never below
         // half speed.
         instance.animatorSpeed = Mathf.Max(0.5f, jumpTime / time);
-		int jumpsCount = UnityEngine.Random.Range (0, 6);
-		// jumpsCount can be 0, which divides by zero here.
+		int jumpsCount = UnityEngine.Random.Range (1, 6);
 		instance.TimeToThink = (time - jumpsCount * instance.jumpTime) / jumpsCount;
         
 		ducks.Add (instance);

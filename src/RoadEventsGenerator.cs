@@ -54,9 +54,13 @@ public class RoadEventsGenerator : SingletonMonoBehaviour<RoadEventsGenerator>
             while (GamePlay.state == GamePlay.State.PlayingGame)
             {
                 //ожидаем свободного окна для события
-                while(this.roadEventFrequency.isEnableEvent == false)
+                while(this.roadEventFrequency.isEnableEvent == false && GamePlay.state == GamePlay.State.PlayingGame)
                 {
                     yield return null;
+                }
+                if (GamePlay.state != GamePlay.State.PlayingGame)
+                {
+                    break;
                 }
 
                 RoadEventManagerAbstract nextActiveEventManagers = this.GetNextRoadEventManager();

@@ -26,8 +26,10 @@ public class RoadLaneEffectRenderer : MonoBehaviour
 
 	    if (effect != null)
 	    {
-	        // Each activation instantiates a new material; only the last one is kept for
-	        // Deactivate to destroy.
+	        // Each activation instantiates a new material; the one of an earlier activation is
+	        // destroyed first.
+	        if (material != null)
+	            DestroyImmediate(material);
 	        material = Instantiate(effect.material);
 	        meshRenderer.sharedMaterial = material;
 	    }

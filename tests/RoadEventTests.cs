@@ -127,8 +127,13 @@ namespace Tests
             Assert.True(Until(host, () => UnityEngine.Object.FindObjectsOfType<BigDonutController>().Length >= 3, 3f));
             var flatten = GamePlay.playerCar.GetComponent<Animator>();
             float y = UnityEngine.Object.FindObjectOfType<BigDonutController>().transform.position.y;
-            Assert.True(Until(host, () => flatten.GetInteger("Flatten") == 1, 8f, false,
-                () => SteerTo(host, UnityEngine.Object.FindObjectsOfType<BigDonutController>())));
+            // A hop from an edge lane toward the edge keeps the donut in a lane of the road.
+            var lanes = new HashSet<int>();
+            Assert.True(Until(host, () => flatten.GetInteger("Flatten") == 1, 8f, false, () => {
+                SteerTo(host, UnityEngine.Object.FindObjectsOfType<BigDonutController>());
+                foreach (var d in UnityEngine.Object.FindObjectsOfType<BigDonutAnimationController>()) lanes.Add((int)SceneBuilder.Get(d, "_currentLine"));
+            }));
+            Assert.All(lanes, l => Assert.InRange(l, 0, Road.LaneCount - 1));
             Assert.Contains("car flattened", Line(host.Look(), "road events:"));
             Assert.Equal(GamePlay.State.PlayingGame, GamePlay.state);
             // It dies 0.7 s later, which ends the run and the event.
@@ -172,12 +177,16 @@ namespace Tests
             float x = duck.transform.position.x;
             Assert.Equal(7.5f, Mathf.Abs(x), 2);
             Func<DuckController[]> alive = () => Array.FindAll(UnityEngine.Object.FindObjectsOfType<DuckController>(), d => d.GetComponent<BoxCollider>().enabled);
+            // Every duck waits a while between its hops, never for ever.
+            var waits = new List<float>();
+            Action waiting = () => { foreach (var d in UnityEngine.Object.FindObjectsOfType<DuckController>()) waits.Add(d.TimeToThink); };
             Assert.True(Until(host, () => Array.Exists(UnityEngine.Object.FindObjectsOfType<DuckController>(), d => !d.GetComponent<BoxCollider>().enabled), 10f, true,
-                () => SteerTo(host, alive())));
+                () => { SteerTo(host, alive()); waiting(); }));
             Assert.True(Mathf.Abs(duck.transform.position.x) < 7.5f || !duck.gameObject.activeSelf);
             Assert.Matches("squashed [1-9]", Line(host.Look(), "road events:"));
-            Assert.True(Until(host, () => !ducks.running, 10f));
+            Assert.True(Until(host, () => !ducks.running, 10f, true, waiting));
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<DuckController>());
+            Assert.All(waits, w => Assert.True(float.IsFinite(w)));
         }
 
         [Fact]
@@ -199,7 +208,8 @@ namespace Tests
             Assert.Equal(GamePlay.State.PlayingGame, GamePlay.state);
         }
 
-        // The pill only warns and never ends; the generator goes on at the next listed distance.
+        // The pill only warns and never ends before the run does; the generator goes on at the next
+        // listed distance.
         [Fact]
         public void PillOnlyWarnsAndTheGeneratorGoesOn() {
             var host = Run();
@@ -209,6 +219,12 @@ namespace Tests
             Assert.Equal("road events: Pill | car lane " + GamePlay.playerCar.CurrentLaneIndex, Line(view, "road events:"));
             Assert.True(Until(host, () => Array.Exists(Managers, m => m != pill && m.running), 2.5f));
             Assert.True(pill.running);
+            // The run's end stops it, also while the generator waits for the next distance.
+            foreach (var m in Managers) if (m != pill) m.Stop();
+            Play.Do(host, "wait 0.1");
+            GamePlay.instance.NotifyTrafficAccident();
+            Play.Do(host, "wait 0.1");
+            Assert.False(pill.running);
         }
 
         [Fact]
