@@ -153,9 +153,12 @@ public class DonutAnimation : MonoBehaviour {
     }
 
     /// <summary>
-    /// Pool despawn restores the pose and physics for the next use.
+    /// Pool despawn restores the pose, physics and the renderer the flight hid, for the next use.
     /// </summary>
     void OnDisable() {
         ResetAnimation();
+        if (cachedRenderer) {
+            cachedRenderer.enabled = true;
+        }
     }
 }

@@ -131,7 +131,7 @@ public class ParticleManager : SingletonMonoBehaviour<ParticleManager>
 
             part.transform.position = point;
             // The system's forward axis is pointed along the contact normal.
-            part.transform.localRotation = Quaternion.LookRotation(normal);
+            part.transform.rotation = Quaternion.LookRotation(normal);
             part.Play(true);
         }
     }

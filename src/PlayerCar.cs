@@ -661,8 +661,9 @@ public class PlayerCar : Store3DItem, IBigDonutCollisionEventReciver, ITankColli
 
 	public void OnTankCollisionEnter(Collision collision, Rigidbody tankRigidBody)
 	{
-		// Invulnerability cancels the whole tank hit. Otherwise the hit kills outright.
-		if(IsInvulnerable)
+		// Invulnerability, or a car already dead, cancels the whole tank hit. Otherwise the hit
+		// kills outright.
+		if(IsInvulnerable || IsDead)
 		{
 			return;
 		}

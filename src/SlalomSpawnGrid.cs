@@ -32,7 +32,7 @@ public class SlalomSpawnGrid : ITrafficSpawnGrid
         count--;
         // Without a count limit the loop runs to the pattern end, and it adds at least one lane
         // per step because five lanes always give a neighbour.
-        while(offset < _carPlaceCount)
+        while(offset < _carPlaceCount && count > 0)
         {
             _lanesCache.Clear();
             if (centerLaneIndex - 1 >= 0)

@@ -197,7 +197,11 @@ namespace Tests
             Assert.True(Until(host, () => UnityEngine.Object.FindObjectOfType<GalaxyController>() != null, 2f));
             var tank = UnityEngine.Object.FindObjectOfType<GalaxyController>();
             Assert.True(tank.transform.position.z > GamePlay.playerCar.transform.position.z + 15f);
-            Assert.True(Until(host, () => Line(host.Look(), "road events:").Contains("boom"), 12f));
+            // A car drives by on the far side of the road just as the tank falls out of range.
+            Assert.True(Until(host, () => tank.transform.position.z < GamePlay.playerCar.transform.position.z - 23f, 12f));
+            int lane = tank.transform.position.x < 0f ? 3 : 1;
+            TrafficGenerator.instance._trafficPool.Create(Traffic.CollisionType.Punish, new Vector3(Road.instance.GetLaneOffset(lane), 0f, tank.transform.position.z)).Init(lane, 0f);
+            Assert.True(Until(host, () => Line(host.Look(), "road events:").Contains("boom"), 2f));
             Assert.True(tank.transform.position.z < GamePlay.playerCar.transform.position.z - 25f);
             // The blast pushes the traffic around it off its lanes.
             Assert.Contains(TrafficGenerator.instance.activeTrafficList, t => !t.GetComponent<CarController>().enabled && Vector3.Distance(t.transform.position, tank.transform.position) < 12f);

@@ -48,19 +48,28 @@ namespace Tests
             var penalty = TrafficGenerator.instance.activeTrafficList.Find(t => t.isPenaltyCar);
             Assert.NotNull(penalty);
             Assert.True(penalty.transform.position.z < GamePlay.playerCar.transform.position.z);
+            // The ram's sparks point along the contact's normal, away from the car behind.
+            var sparks = (System.Collections.Generic.List<ParticleSystem>)Host.SceneBuilder.Get(ParticleManager.instance, "carSparksParticles");
+            var before = sparks.FindAll(s => s.isPlaying);
+            for (int i = 0; i < 50 && sparks.TrueForAll(s => !s.isPlaying || before.Contains(s)); i++) Play.Do(host, "wait 0.02");
+            Assert.True(sparks.Find(s => s.isPlaying && !before.Contains(s)).transform.forward.z > 0.9f);
             Play.Do(host, "wait 1");
             Assert.Equal(GamePlay.State.PlayingTrafficAccidentEffect, GamePlay.state);
         }
 
         // The player steers into the lane of the next donut ahead; each pickup counts up the
-        // donut label.
+        // donut label. A picked-up donut placed on the road again shows as the others do. The
+        // car is kept shielded, so the traffic cannot end the run meanwhile.
         [Fact]
         public void DonutsOnTheRoadArePickedUp() {
             var host = Running();
+            bool hidden = false;
             for (int i = 0; i < 120 && PlayerProfile.instance.Donuts < 3 && GamePlay.state == GamePlay.State.PlayingGame; i++) {
                 var car = GamePlay.playerCar;
+                car.SetInvulnarability(1f);
                 Collectible next = null;
                 foreach (var c in Object.FindObjectsOfType<Collectible>()) {
+                    hidden |= c.GetComponent<Collider>().enabled && !c.GetComponent<MeshRenderer>().enabled;
                     float ahead = c.transform.position.z - car.transform.position.z;
                     if (ahead > 5f && ahead < 60f && (next == null || c.transform.position.z < next.transform.position.z)) next = c;
                 }
@@ -68,6 +77,7 @@ namespace Tests
                 Play.Do(host, lane < car.CurrentLaneIndex ? "swipe left" : lane > car.CurrentLaneIndex ? "swipe right" : "wait 0.5");
             }
             Assert.True(PlayerProfile.instance.Donuts >= 3);
+            Assert.False(hidden);
             var view = Play.Do(host, "wait 3");
             var count = System.Text.RegularExpressions.Regex.Match(view, "donutsCountTxt \"(\\d+)\"").Groups[1].Value;
             Assert.Contains("donuts " + count + " |", view);
@@ -81,6 +91,11 @@ namespace Tests
             float z = GamePlay.playerCar.transform.position.z;
             Assert.Contains(list, t => t.transform.position.z > z + 50f);
             Assert.DoesNotContain(list, t => t.transform.position.z < z - 31f);
+            // A slalom block asked for one car places one.
+            var grids = (System.Collections.Generic.List<ITrafficSpawnGrid>)Host.SceneBuilder.Get(TrafficGenerator.instance, "spawnPatterns");
+            var points = new System.Collections.Generic.List<TrafficSpawnPoint>();
+            grids.Find(g => g is SlalomSpawnGrid).QueryPositions(1, points);
+            Assert.Single(points);
         }
 
         // The opponent comes from behind with its siren; steering into it as it passes rams it for
