@@ -47,7 +47,8 @@ namespace Host
             Set(generator, "spawnDistance", 250f);
 
             var city = Theme("city", new Color(0.55f, 0.65f, 0.8f, 0.8f), EnvironmentParticlesType.None, roadTexture);
-            var winter = Theme("winter", new Color(0.9f, 0.92f, 0.96f, 0.9f), EnvironmentParticlesType.Snow, new Texture2D(64, 128) { name = "road_snow" });
+            // The snowy road's texture is finer, of the same aspect, so its tiles are as long.
+            var winter = Theme("winter", new Color(0.9f, 0.92f, 0.96f, 0.9f), EnvironmentParticlesType.Snow, new Texture2D(128, 256) { name = "road_snow" });
             Set(Go("EnvironmentManager", null).AddComponent<EnvironmentManager>(), "_settings", new List<EnvironmentSettings> { city, winter });
 
             var lamps = Go("LampPostGenerator", null).AddComponent<LampPostGenerator>();

@@ -30,6 +30,10 @@ public class LampPostGenerator : SingletonMonoBehaviour<LampPostGenerator> {
 		GamePlay.OnChangeState += OnChangeGamePlayState;
 	}
 
+	void OnDestroy() {
+		GamePlay.OnChangeState -= OnChangeGamePlayState;
+	}
+
 	void OnChangeGamePlayState(GamePlay.State state) {
 		if (state == GamePlay.State.PlayingGame) {
 			if (Camera.main) {

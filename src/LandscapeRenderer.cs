@@ -37,12 +37,15 @@ public class LandscapeRenderer : SingletonMonoBehaviour<LandscapeRenderer>
     }
 
     /// <summary>
-    /// Only destroys the copy in play mode; in the editor the DontSave flag keeps it from being
-    /// written out.
+    /// Only destroys the material copy and the mesh in play mode; in the editor the DontSave flag
+    /// keeps them from being written out.
     /// </summary>
     void OnDestroy() {
         if (Application.isPlaying) {
             Object.DestroyImmediate(_material);
+            if (_mesh != null) {
+                Object.DestroyImmediate(_mesh);
+            }
         }
     }
 

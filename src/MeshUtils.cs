@@ -286,6 +286,8 @@ public static class MeshUtils
 
             mesh.SetTriangles(submeshTriangles, i);
         }
+
+        UnityEngine.Object.DestroyImmediate(meshOld);
     }
 
     #endregion RebuildIndices

@@ -30,13 +30,16 @@ public class RoadRenderer : SingletonMonoBehaviour<RoadRenderer>
             if (value != _roadTexture)
             {
                 // Reading the old texture's size requires a texture to be assigned already; only a
-                // size change rebuilds the mesh.
+                // size change rebuilds the meshes.
                 bool textureChanged = value.width != _roadTexture.width || value.height != _roadTexture.height;
                 _roadTexture = value;
 
                 if (textureChanged)
+                {
                     ValidateRoadMesh();
-                else if (_roadMaterial != null)
+                    ValidateRoadLaneEffectMesh();
+                }
+                if (_roadMaterial != null)
                     _roadMaterial.mainTexture = _roadTexture;
             }
         }
@@ -92,6 +95,22 @@ public class RoadRenderer : SingletonMonoBehaviour<RoadRenderer>
                 laneObject.transform.parent = transform;
                 _roadLaneEffectRenderers[i] = laneObject.AddComponent<RoadLaneEffectRenderer>();
             }
+        }
+    }
+
+    /// <summary>
+    /// Only destroys the material copy and the meshes in play mode; in the editor the DontSave flag
+    /// keeps them from being written out.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (Application.isPlaying)
+        {
+            DestroyImmediate(_roadMaterial);
+            if (_roadMesh != null)
+                DestroyImmediate(_roadMesh);
+            if (_roadLaneEffectMesh != null)
+                DestroyImmediate(_roadLaneEffectMesh);
         }
     }
 

@@ -114,7 +114,7 @@ public class SelsarioFlareBatch : MonoBehaviour
         var worldToCamera = _associatedCamera.worldToCameraMatrix;
         var cameraPos = _associatedCamera.transform.position;
         var visibleFlareCount = 0;
-        for (int i=0; i<_flaresList.Count; ++i)
+        for (int i=0; i<_flaresList.Count && visibleFlareCount<_maxVisibleFlareCount; ++i)
         {
             var flare = _flaresList[i];
             var worldPos = flare.transform.position;

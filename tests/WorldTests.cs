@@ -91,12 +91,15 @@ namespace Tests
         public void ANewThemeAfterARestartShows() {
             var host = Play.ToMainScreen();
             var old = Theme;
+            Func<Texture> road = () => RoadRenderer.instance.GetComponent<MeshRenderer>().sharedMaterial.mainTexture;
+            Assert.Same(old.roadTexture, road());
             var view = RestartUntil(host, t => t != old);
             var theme = Theme;
             Assert.Contains(string.Format("world: theme {0} | fog {1:F2} {2:F2} {3:F2} |", theme.name, theme.fogColor.r, theme.fogColor.g, theme.fogColor.b), view);
             Assert.Equal(theme.fogColor, LocationRenderSettings.instance.fogColor);
             Assert.Equal(theme.lightSource2_color, LocationRenderSettings.instance.LightSource2.color);
             Assert.Same(theme.roadTexture, RoadRenderer.instance.roadTexture);
+            Assert.Same(theme.roadTexture, road());
             Assert.All(Scenery(), s => Assert.True(s.Value.name.StartsWith(theme.prefix + "_") || s.Value.name.StartsWith("shared_")));
             Assert.Contains(Scenery(), s => s.Value.name.StartsWith(theme.prefix + "_"));
             var posts = Standing("LampPost_");
