@@ -30,8 +30,8 @@ public class SlalomSpawnGrid : ITrafficSpawnGrid
         spawnPositionsList.Add(new TrafficSpawnPoint(centerLaneIndex, offset));
         offset += _stepSizeInCarPlaces;
         count--;
-        // Without a count limit the loop runs to the pattern end, and it adds at least one lane
-        // per step because five lanes always give a neighbour.
+        // The loop runs to the pattern end or until the count is used up, and it adds at least one
+        // lane per step because five lanes always give a neighbour.
         while(offset < _carPlaceCount && count > 0)
         {
             _lanesCache.Clear();
