@@ -44,10 +44,10 @@ public class TrafficPool
         {
             car.gameObject.SetActive(false);
 
-            // One-time cars are not returned to the inactive lists, though they are deactivated
-            // here.
+            // One-time cars go back to GameObjectPool, not to the inactive lists, as in Destroy.
             if (car.isOneTimeSpawnedCar)
             {
+                GameObjectPool.Destroy<Traffic>(car);
                 continue;
             }
             _inactiveLists[(int)car.collisionType].Add(car);
