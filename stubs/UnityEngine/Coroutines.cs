@@ -30,10 +30,10 @@ namespace UnityEngine
             if (c != null && c.m_Owner == owner) Finish(c);
         }
 
-        // By enumerator, the coroutine started with that enumerator stops.
+        // By enumerator, the coroutine started with that enumerator (the stack's bottom) stops.
         public static void Stop(MonoBehaviour owner, IEnumerator routine) {
             foreach (var c in s_All.ToArray()) {
-                if (c.m_Owner == owner && c.m_Stack.Count > 0 && c.m_Stack.ToArray()[c.m_Stack.Count - 1] == routine) Finish(c);
+                if (c.m_Owner == owner && System.Linq.Enumerable.LastOrDefault(c.m_Stack) == routine) Finish(c);
             }
         }
 
