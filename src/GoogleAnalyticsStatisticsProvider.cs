@@ -13,7 +13,7 @@ public class GoogleAnalyticsStatisticsProvider : StatisticsProvider
     /// </summary>
     void Awake()
     {
-        googleAnalyticPrefab.bundleVersion = CalreBex.SystemInfo.Version;
+        googleAnalyticPrefab.bundleVersion = JCSystemInfo.SystemInfo.Version;
         googleAnalytic = Instantiate(googleAnalyticPrefab);
         googleAnalytic.transform.parent = transform;
     }
