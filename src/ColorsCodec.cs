@@ -113,7 +113,7 @@ public static class ColorsCodec
                 wr.Write(val);
             }
 
-            if ((byte)format == (byte)Format.RGB565)
+            if (format == Format.RGB565)
                 wr.Write(alpha);
             else if(format == Format.RGB565_A8)
             {
@@ -150,7 +150,7 @@ public static class ColorsCodec
             output[i].b = DecodeRB(val & 0x1F);
         }
 
-        if ((byte)format == (byte)Format.RGB565)
+        if (format == Format.RGB565)
         {
             byte alpha = srcData[readIndex++];
             for (int i = 0; i < output.Length; i++)

@@ -83,7 +83,7 @@ public static class PositionCodec
 
             wr.Write((byte)format);
 
-            if ((byte)format == (byte)Format.Uncompressed_96bit)
+            if (format == Format.Uncompressed_96bit)
             {
                 for (int i = 0; i < vertices.Length; ++i)
                 {
@@ -118,7 +118,7 @@ public static class PositionCodec
 
         Format format = (Format)stream.ReadByte();
 
-        if ((byte)format == (byte)Format.Uncompressed_96bit)
+        if (format == Format.Uncompressed_96bit)
         {
             // Count comes from data length minus the format byte, 12 bytes per vertex.
             int count = (srcData.Length - 1) / (sizeof(float) * 3);
