@@ -762,10 +762,10 @@ public static class MeshUtils
             ushort[] result = new ushort[size];
             for (int i = 0; i < size/2; ++i)
             {
-                result[i*2 + 0] = (ushort)(((int)srcArray[i]) & 0x0000ffff);
+                result[i*2 + 0] = (ushort)(srcArray[i] & 0x0000ffff);
                 // The mask-and-shift here keeps only the high 16 bits, undoing the packing in
                 // packUshortArray.
-                result[i*2 + 1] = (ushort)((((int)srcArray[i]) & 0xffff0000) >> 16);
+                result[i*2 + 1] = (ushort)((srcArray[i] & 0xffff0000) >> 16);
             }
             if (size % 2 == 1)
             {
