@@ -169,7 +169,7 @@ public class TankController : MonoBehaviour {
 
         // Traffic is checked first; other receivers are notified only when the hit object has no
         // Traffic.
-        if ((bool)traffic) {
+        if (traffic) {
             CollisionWithTraffic(collision, traffic);
             return;
         }

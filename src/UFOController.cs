@@ -243,7 +243,7 @@ public class UFOController : MonoBehaviour {
         }
 
         Traffic traffic = collider.gameObject.GetComponent<Traffic>();
-        if ((bool)traffic) {
+        if (traffic) {
             CollisionWithTraffic(collider, traffic);
             return;
         }

@@ -39,7 +39,7 @@ public class UfoAnimationController : MonoBehaviour {
         _animator.SetInteger(AnimatorStateKey, (int)state);
 
         // SoundManager can be missing, for example while shutting down, so it is checked first.
-        if (sounds.ContainsKey(state) && (bool)SoundManager.instance) {
+        if (sounds.ContainsKey(state) && SoundManager.instance) {
             SoundManager.instance.PlaySfx2D(sounds[state]);
         }
     }

@@ -112,7 +112,7 @@ public class UfoRoadEventManager : RoadEventManagerAbstract {
     }
 
     override protected void OnEventStoped() {
-        if ((bool)TrafficGenerator.instance) {
+        if (TrafficGenerator.instance) {
             // Creators that haven't fired yet are dropped so no stray cows appear after the event.
             TrafficGenerator.instance.RemoveAllOneTimeSpecialTrafficCreator();
         }
