@@ -95,7 +95,7 @@ public class BigDonutRoadEventManager : RoadEventManagerAbstract
         _bottomY = _bigDonutPrefab.transform.position.y;
         donut.transform.position = new Vector3(xPos, _startSpawnY, zPos);
         // Five lanes are assumed here and in GetStartLaneIndex.
-        donut.gameObject.GetComponent<BigDonutAnimationController>().Init(_bottomY, 5, lineIndex);
+        donut.gameObject.GetComponent<BigDonutAnimationController>().Init(_bottomY, Road.LaneCount, lineIndex);
 
         _bigDonutsActiveList.Add(donut);
     }
@@ -144,6 +144,6 @@ public class BigDonutRoadEventManager : RoadEventManagerAbstract
 
     private int GetStartLaneIndex()
     {
-        return Random.Range(0, 5);
+        return Random.Range(0, Road.LaneCount);
     }
 }

@@ -167,7 +167,7 @@ public class CarController : MonoBehaviour {
         }
 
         // Lane from x, with x = 0 read as lane 2. For example, width 3 and x = -3 give lane 1.
-        _currLane = transform.position.x * _invLaneWidth + 2;
+        _currLane = transform.position.x * _invLaneWidth + Road.LaneInCenter;
 
         float delta = _timeOut > 0.0f ? 0.0f : (DesiredLane - _currLane) * Road.instance.LaneWidth;
         // Below Epsilon the offset counts as reached, which stops jitter around the lane centre.

@@ -60,7 +60,7 @@ public class DucksRoadEventManager : RoadEventManagerAbstract
 	private void Start()
 	{
 		// Half the width of five lanes, so side values of -1 and 1 place ducks on the road edges.
-		offsetToCenter = Road.instance.LaneWidth * 5 / 2;
+		offsetToCenter = Road.instance.LaneWidth * Road.LaneCount / 2;
 	}
 
 	protected override void OnEventStart ()

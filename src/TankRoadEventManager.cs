@@ -22,7 +22,7 @@ public class TankRoadEventManager : RoadEventManagerAbstract {
     /// <summary>
     /// Five slots hold the effects for lanes 0 to 4; a start lane of 0 to 3 plus one still fits.
     /// </summary>
-    readonly RoadLaneEffect[] _activeRoadLineEffects = new RoadLaneEffect[5];
+    readonly RoadLaneEffect[] _activeRoadLineEffects = new RoadLaneEffect[Road.LaneCount];
 
     override protected StatisticsAction statisticsAction {
         get { return StatisticsAction.MeetingTank; }
