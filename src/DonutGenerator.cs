@@ -27,7 +27,7 @@ public class DonutGenerator : SingletonMonoBehaviour<DonutGenerator> {
 
     int GetLaneRoadIdx() {
         // Range excludes its upper bound, so lanes 0 to 4.
-        return UnityEngine.Random.Range(0, 5);
+        return UnityEngine.Random.Range(0, Road.LaneCount);
     }
 
     public bool working {

@@ -11,13 +11,13 @@ public class GridAllocator
 
     public GridAllocator(int carPlaceCount)
     {
-        _status = new bool[5, carPlaceCount];
+        _status = new bool[Road.LaneCount, carPlaceCount];
         _carPlaceCount = carPlaceCount;
     }
 
     public void Clear()
     {
-        for(int laneIndex = 0; laneIndex < 5; laneIndex++)
+        for(int laneIndex = 0; laneIndex < Road.LaneCount; laneIndex++)
         {
             for(int i = 0; i < _carPlaceCount; i ++)
             {

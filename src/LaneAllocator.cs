@@ -5,7 +5,7 @@ public class LaneAllocator
 {
     private int[] _container;
     private int _readOffset;
-    private List<int> _uniqueList = new List<int>(5);
+    private List<int> _uniqueList = new List<int>(Road.LaneCount);
 
     public LaneAllocator(int maxCount)
     {
@@ -13,7 +13,7 @@ public class LaneAllocator
         _readOffset = 0;
     }
 
-    private static List<int> _lanesCache = new List<int>(5);
+    private static List<int> _lanesCache = new List<int>(Road.LaneCount);
 
     /// <summary>
     /// Lanes outside 0 to 4 are dropped, so the range is clipped to the road.
@@ -23,8 +23,8 @@ public class LaneAllocator
         _lanesCache.Clear();
         for (var i = fromLane; i < toLane; i++)
         {
-            if(i >= 0 && i < 5)
-                _lanesCache.Add(i % 5);
+            if(i >= 0 && i < Road.LaneCount)
+                _lanesCache.Add(i % Road.LaneCount);
         }
         Init(_lanesCache);
     }

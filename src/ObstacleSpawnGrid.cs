@@ -30,7 +30,7 @@ public class ObstacleSpawnGrid : ITrafficSpawnGrid
     public override void QueryPositions(int count, List<TrafficSpawnPoint> spawnPositionsList)
     {
 		// The block fits in five lanes. For example, a width of 3 gives start lanes 0 to 2.
-		int maxStartLane = 5 - _blockWidth + 1;
+		int maxStartLane = Road.LaneCount - _blockWidth + 1;
         int offset = 0;
         while (count > 0 && offset < _carPlaceCount)
         {

@@ -19,7 +19,7 @@ public class Opponent : MonoBehaviour {
   // The time to leave
   [SerializeField] float progressBeforeLeave = 50;
   float progressToLeave;
-  float[] _laneInfo = new float[5];
+  float[] _laneInfo = new float[Road.LaneCount];
   float _timeToNextCollectible;
   float _speed;
   CarController _carController;
@@ -146,7 +146,7 @@ public class Opponent : MonoBehaviour {
       // desired lane.
       int targetLane = -1;
       // Assumes exactly five lanes, matching the size of _laneInfo.
-      for(int i = 0; i < 5; ++i) {
+      for(int i = 0; i < Road.LaneCount; ++i) {
         if(maxDistance < _laneInfo[i] && IsLaneReachable(_laneInfo, _carController.ClosestLane, i)) {
           maxDistance = _laneInfo[i];
           targetLane = i;

@@ -48,7 +48,7 @@ public class SlalomSpawnGrid : ITrafficSpawnGrid
                 }
             }
 
-            if (centerLaneIndex + 1 < 5)
+            if (centerLaneIndex + 1 < Road.LaneCount)
             {
                 var inkOffset = offset + Random.Range(-_stepSizeVariation, _stepSizeVariation + 1);
                 spawnPositionsList.Add(new TrafficSpawnPoint(centerLaneIndex + 1, Mathf.Min(inkOffset, _carPlaceCount - 1)));
