@@ -66,7 +66,7 @@ public class Opponent : MonoBehaviour {
   void Start () {
     _carController = GetComponent<CarController>();
 
-    _carController.Init(2.0f, laneSwitchTime);
+    _carController.Init(Road.LaneInCenter, laneSwitchTime);
 
     _speed = minSpeed;
 

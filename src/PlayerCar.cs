@@ -144,7 +144,7 @@ public class PlayerCar : Store3DItem, IBigDonutCollisionEventReciver, ITankColli
 
 		_carController = GetComponent<CarController>();
 		// The first argument is passed straight to CarController.Init.
-		_carController.Init(2f, timeToLaneSwitch);
+		_carController.Init(Road.LaneInCenter, timeToLaneSwitch);
 
 		_jitterOnBreaks = 0f;
 

@@ -101,7 +101,7 @@ public class PlayerCarLibrary : SingletonMonoBehaviour<PlayerCarLibrary>
             {
                 var result = Instantiate(playerCar);
 
-                result.transform.position = new Vector3(Road.instance.GetLaneOffset(2), 0, 0);
+                result.transform.position = new Vector3(Road.instance.GetLaneOffset(Road.LaneInCenter), 0, 0);
                 result.transform.rotation = Quaternion.Euler(new Vector3(0, 180, 0));
                 return result;
             }

@@ -80,13 +80,12 @@ public class Road : SingletonMonoBehaviour<Road>
     }
 
     /// <summary>
-    /// Not clamped, and uses a hardcoded 2 rather than LaneInCenter; offsets far from the centre
-    /// return indices outside 0..4.
+    /// Not clamped; offsets far from the centre return indices outside 0..4.
     /// </summary>
     public int GetLaneByOffset(float offset)
     {
         float cont = offset / laneWidth;
-        return Mathf.RoundToInt(cont) + 2;
+        return Mathf.RoundToInt(cont) + LaneInCenter;
     }
 
     void OnDrawGizmos()
