@@ -76,7 +76,7 @@ public class Opponent : MonoBehaviour {
 
     // Create target markers
     if(targetMarker) {
-      targetMarker = (Instantiate(targetMarker.gameObject) as GameObject).GetComponent<TargetMarker>();
+      targetMarker = Instantiate(targetMarker.gameObject).GetComponent<TargetMarker>();
       targetMarker.transform.parent = this.transform;
       targetMarker.transform.localPosition = Vector3.zero;
       targetMarker.transform.localRotation = Quaternion.identity;

@@ -45,7 +45,7 @@ public class ParticleManager : SingletonMonoBehaviour<ParticleManager>
         List<ParticleSystem> result = new List<ParticleSystem>();
         for (int i = 0; i < num; i++)
         {
-            ParticleSystem tt = (ParticleSystem)Object.Instantiate(part);
+            ParticleSystem tt = Object.Instantiate(part);
             tt.transform.parent = transform;
             tt.Stop(true);
             result.Add(tt);

@@ -345,7 +345,7 @@ public class PlayerCar : Store3DItem, IBigDonutCollisionEventReciver, ITankColli
 				// away. It is squared in the amplitude and then multiplied again when passed to
 				// SetJitter, so it scales the shake by its cube. With 0.5 s left of a 1 s brake
 				// the shake is 0.2 × sin × 0.125.
-				var _jitterFader = (_timeForVerticalStateReset) / (float) brakesTime;
+				var _jitterFader = (_timeForVerticalStateReset) / brakesTime;
 				if (_stateVertical == StateVertical.Brakes)
 				{
 					_jitterOnBreaks = jitterOnBreaksAmp * Mathf.Sin(_timeForVerticalStateReset * jitterOnBreaksFreq) * Mathf.Pow(_jitterFader, 2f);
@@ -356,7 +356,7 @@ public class PlayerCar : Store3DItem, IBigDonutCollisionEventReciver, ITankColli
 				}
 				SetJitter(_jitterOnBreaks * _jitterFader);
 
-				var filterSpeed = (float)speedInKmH * 0.2777778f;
+				var filterSpeed = speedInKmH * 0.2777778f;
 				if (_stateVertical != StateVertical.Normal)
 				{
 					_timeForVerticalStateReset -= Time.deltaTime;
@@ -367,11 +367,11 @@ public class PlayerCar : Store3DItem, IBigDonutCollisionEventReciver, ITankColli
 
 					if (_stateVertical == StateVertical.Boost)
 					{
-						filterSpeed = (float)speedInKmHBoost * 0.2777778f;
+						filterSpeed = speedInKmHBoost * 0.2777778f;
 					}
 					else if (_stateVertical == StateVertical.Brakes)
 					{
-						filterSpeed = (float)speedInKmHBrakes * 0.2777778f;
+						filterSpeed = speedInKmHBrakes * 0.2777778f;
 					}
 				}
 

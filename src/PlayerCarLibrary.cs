@@ -44,7 +44,7 @@ public class PlayerCarLibrary : SingletonMonoBehaviour<PlayerCarLibrary>
         _playerCarsPrefabsList.RemoveAll((a) => a.isEditorOnly);
         foreach (var entry in _playerCarsPrefabsList)
         {
-            var go = (GameObject)Instantiate(entry.gameObject);
+            var go = Instantiate(entry.gameObject);
             go.name = entry.gameObject.name;
             // Indicator values are read before Deactivate destroys the PlayerCar component.
             // Duplicate prefab names throw here.

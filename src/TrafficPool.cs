@@ -29,7 +29,7 @@ public class TrafficPool
         {
             for (var i = 0; i < entry.maxCount; i++)
             {
-                var traffic = (Traffic)Object.Instantiate(entry.traffic);
+                var traffic = Object.Instantiate(entry.traffic);
                 traffic.transform.parent = parent;
                 traffic.gameObject.SetActive(false);
                 _inactiveLists[(int)traffic.collisionType].Add(traffic);
