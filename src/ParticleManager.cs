@@ -45,10 +45,10 @@ public class ParticleManager : SingletonMonoBehaviour<ParticleManager>
         List<ParticleSystem> result = new List<ParticleSystem>();
         for (int i = 0; i < num; i++)
         {
-            ParticleSystem tt = Object.Instantiate(part);
-            tt.transform.parent = transform;
-            tt.Stop(true);
-            result.Add(tt);
+            ParticleSystem copy = Object.Instantiate(part);
+            copy.transform.parent = transform;
+            copy.Stop(true);
+            result.Add(copy);
         }
         return result;
     }
