@@ -181,9 +181,8 @@ public class PlayerCar : Store3DItem, IBigDonutCollisionEventReciver, ITankColli
 			_timeForVerticalStateReset = boostTime;
 			_stateVertical = StateVertical.Boost;
 
-			float addPitch = addAccelPitch;
 			SingletonMonoBehaviour<SoundManager>.instance.PlaySfxOrChangeVolumeAndPitch(SoundEffect.PlayerCarAccelerate, 1f, 0f, 1f,
-				addPitch);
+				addAccelPitch);
 		}
 		else if(currentEvent == PlayerInputEvent.SlowDown)
 		{
