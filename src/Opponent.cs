@@ -19,7 +19,7 @@ public class Opponent : MonoBehaviour {
   // The time to leave
   [SerializeField] float progressBeforeLeave = 50;
   float progressToLeave;
-  float[] _laneInfo = new float[5];
+  float[] _laneInfo = new float[Road.LaneCount];
   float _timeToNextCollectible;
   float _speed;
   CarController _carController;
@@ -66,7 +66,7 @@ public class Opponent : MonoBehaviour {
   void Start () {
     _carController = GetComponent<CarController>();
 
-    _carController.Init(2.0f, laneSwitchTime);
+    _carController.Init(Road.LaneInCenter, laneSwitchTime);
 
     _speed = minSpeed;
 
@@ -76,7 +76,7 @@ public class Opponent : MonoBehaviour {
 
     // Create target markers
     if(targetMarker) {
-      targetMarker = (Instantiate(targetMarker.gameObject) as GameObject).GetComponent<TargetMarker>();
+      targetMarker = Instantiate(targetMarker.gameObject).GetComponent<TargetMarker>();
       targetMarker.transform.parent = this.transform;
       targetMarker.transform.localPosition = Vector3.zero;
       targetMarker.transform.localRotation = Quaternion.identity;
@@ -146,7 +146,7 @@ public class Opponent : MonoBehaviour {
       // desired lane.
       int targetLane = -1;
       // Assumes exactly five lanes, matching the size of _laneInfo.
-      for(int i = 0; i < 5; ++i) {
+      for(int i = 0; i < Road.LaneCount; ++i) {
         if(maxDistance < _laneInfo[i] && IsLaneReachable(_laneInfo, _carController.ClosestLane, i)) {
           maxDistance = _laneInfo[i];
           targetLane = i;
