@@ -30,8 +30,7 @@ public static class ShareController
             pictureInstance.BroadcastMessage("Start");
             pictureInstance.BroadcastMessage("Update");
             pictureInstance.BroadcastMessage("LateUpdate");
-            string result = screenshotPicture.CreatePicture();
-            return result;
+            return screenshotPicture.CreatePicture();
         }
         finally
         {
