@@ -63,8 +63,8 @@ public class VkGroupsInfoLoader
 		List<object> items = (List<object>)javascriptDictionary["response"];
 		foreach (object item in items)
 		{
-			var user = VkUnityPlugin.VKGroup.Deserialise(item);
-			VkGroupList.Add(user);
+			var group = VkUnityPlugin.VKGroup.Deserialise(item);
+			VkGroupList.Add(group);
 		}
 	}
 }
