@@ -21,9 +21,9 @@ public class VkFriendsOpacityComponent : MonoBehaviour
     /// </summary>
     void LateUpdate()
     {
-        var r = NGUIMath.CalculateAbsoluteWidgetBounds(transform);
+        var bounds = NGUIMath.CalculateAbsoluteWidgetBounds(transform);
 
-        var position = 0.5f - r.center.y;
+        var position = 0.5f - bounds.center.y;
         float alpha = 1.0f;
 
         if (position < oneElemntSize)
