@@ -32,7 +32,7 @@ public static class AndroidApplicationDialog
 			_result = result;
 		}
 
-		public void onClick(AndroidJavaObject obj, int value)
+		public void onClick(AndroidJavaObject dialog, int which)
 		{
 			ReportButton(_result);
 		}
@@ -48,7 +48,7 @@ public static class AndroidApplicationDialog
 		{
 		}
 
-		public void onCancel(AndroidJavaObject obj)
+		public void onCancel(AndroidJavaObject dialog)
 		{
 			ReportButton(Result.No);
 		}
