@@ -123,8 +123,8 @@ public class OfferCarPackStore : MonoBehaviour
 
         float foolPrice = 0;
         for (int i = 0; i < inapp.cars.Length; i++) {
-            string carPrice = inapp.cars [i].productMarketId;
-            foolPrice += InAppStore.GetPrice (carPrice);
+            string carProductId = inapp.cars [i].productMarketId;
+            foolPrice += InAppStore.GetPrice (carProductId);
 
         }
         if (foolPrice == 0) {
