@@ -17,9 +17,8 @@ public class AchievementCounter : Achiev, IAchievCounter
 
 	public override float Progress()
 	{
-		var val = GetData();
 		// Stored progress divided by the target; with count 5 and a stored 3, this gives 0.6. A
 		// count of zero gives infinity or NaN.
-		return val / count;
+		return GetData() / count;
 	}
 }

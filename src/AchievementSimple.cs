@@ -12,7 +12,6 @@ public class AchievementSimple : Achiev, IAchievSimple
 
 	public override float Progress()
 	{
-		var val = GetData();
-		return val;
+		return GetData();
 	}
 }

@@ -18,8 +18,7 @@ public class AchievementTimer : Achiev, IAchievCounter
 
 	public override float Progress()
 	{
-		var val = GetData();
-		return val / Count;
+		return GetData() / Count;
 	}
 
 	public void OnChangeCount(int delta)

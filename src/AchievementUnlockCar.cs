@@ -22,7 +22,6 @@ public class AchievementUnlockCar : Achiev, IAchievUnlockCar
 
 	public override float Progress()
 	{
-		var val = GetData();
-		return val;
+		return GetData();
 	}
 }
