@@ -120,10 +120,10 @@ public class AllAchievements : MonoBehaviour
 	{
 		foreach (var achiev in achievements)
 		{
-			var counter = achiev as AchievementSimpleQuest;
-			if (counter != null)
+			var simpleQuest = achiev as AchievementSimpleQuest;
+			if (simpleQuest != null)
 			{
-				counter.Unlock();
+				simpleQuest.Unlock();
 				break;
 			}
 		}
