@@ -27,7 +27,7 @@ public class ScreenButton : MonoBehaviour {
             SingletonMonoBehaviour<ScreenController>.instance.SelectScreen(ScreenType.Main);
         }
         else {
-            SingletonMonoBehaviour<ScreenController>.instance.SelectScreen((ScreenType)type);
+            SingletonMonoBehaviour<ScreenController>.instance.SelectScreen(type);
         }
     }
 }

@@ -140,7 +140,7 @@ public class ScreenController : SingletonMonoBehaviour<ScreenController> {
             InstantiateScreen(screen);
         }
 
-        _widgets = Instantiate(_widgetsPrefab) as GameObject;
+        _widgets = Instantiate(_widgetsPrefab);
         _widgets.transform.parent = transform;
         // The widget camera is switched off at creation.
         if (_widgets.GetComponentInChildren<Camera>()) {
@@ -167,7 +167,7 @@ public class ScreenController : SingletonMonoBehaviour<ScreenController> {
     }
 
     private IScreen InstantiateScreen(IScreen prefab) {
-        var screen = Instantiate(prefab) as IScreen;
+        var screen = Instantiate(prefab);
         screen.gameObject.SetActive(false);
         screen.transform.parent = transform;
         _prefabToInstance.Add(prefab, screen);
