@@ -223,13 +223,13 @@ public class ScreenController : SingletonMonoBehaviour<ScreenController> {
     /// the previous screen is selected again by name.
     /// </summary>
     public void Restart() {
-        var screen = _currentScreenPrefab.name;
+        var screenName = _currentScreenPrefab.name;
         enabled = false;
         // Cleared so the reselect is not skipped as the same screen.
         _currentScreenPrefab = null;
         enabled = true;
 
-        SelectScreen(screen, false);
+        SelectScreen(screenName, false);
     }
 
     public void SkipAnimations() {
