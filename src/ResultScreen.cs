@@ -235,8 +235,8 @@ public class ResultScreen : IScreen
     public void ShowVideo()
     {
         // Assumes an EarnVideo button sits under the universal button.
-        var container = buttonsList.Find(b => b.type == ResultScreenButton.ButtonType.EarnVideo);
-        container.NotificationOnClick();
+        var earnVideoButton = buttonsList.Find(b => b.type == ResultScreenButton.ButtonType.EarnVideo);
+        earnVideoButton.NotificationOnClick();
     }
 
     private void SetTutorial(TutorialBtnData data)
