@@ -140,7 +140,7 @@ public class ScreenController : SingletonMonoBehaviour<ScreenController> {
             InstantiateScreen(screen);
         }
 
-        _widgets = Instantiate(_widgetsPrefab) as GameObject;
+        _widgets = Instantiate(_widgetsPrefab);
         _widgets.transform.parent = transform;
         // The widget camera is switched off at creation.
         if (_widgets.GetComponentInChildren<Camera>()) {
@@ -167,7 +167,7 @@ public class ScreenController : SingletonMonoBehaviour<ScreenController> {
     }
 
     private IScreen InstantiateScreen(IScreen prefab) {
-        var screen = Instantiate(prefab) as IScreen;
+        var screen = Instantiate(prefab);
         screen.gameObject.SetActive(false);
         screen.transform.parent = transform;
         _prefabToInstance.Add(prefab, screen);
@@ -223,13 +223,13 @@ public class ScreenController : SingletonMonoBehaviour<ScreenController> {
     /// the previous screen is selected again by name.
     /// </summary>
     public void Restart() {
-        var screen = _currentScreenPrefab.name;
+        var screenName = _currentScreenPrefab.name;
         enabled = false;
         // Cleared so the reselect is not skipped as the same screen.
         _currentScreenPrefab = null;
         enabled = true;
 
-        SelectScreen(screen, false);
+        SelectScreen(screenName, false);
     }
 
     public void SkipAnimations() {
