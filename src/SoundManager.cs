@@ -29,9 +29,9 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>, ISerialization
 			{
 				audioSource.mute = !value;
 			}
-			foreach (AudioSource audioSource2 in SingletonMonoBehaviour<SoundManager>.instance.activeSourcesList)
+			foreach (AudioSource audioSource in SingletonMonoBehaviour<SoundManager>.instance.activeSourcesList)
 			{
-				audioSource2.mute = !value;
+				audioSource.mute = !value;
 			}
 			if (SingletonMonoBehaviour<PlayerProfile>.instance)
 			{
@@ -106,9 +106,9 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>, ISerialization
 		// Reset moves every active source into the inactive list first, so the loop below reaches
 		// the whole pool; OnEnable fills the emptied pool again.
 		this.Reset();
-		foreach (AudioSource o in this.inactiveSourcesList)
+		foreach (AudioSource audioSource in this.inactiveSourcesList)
 		{
-			UnityEngine.Object.DestroyImmediate(o.gameObject);
+			UnityEngine.Object.DestroyImmediate(audioSource.gameObject);
 		}
 		this.inactiveSourcesList.Clear();
 		base.OnDisable();
@@ -249,14 +249,14 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>, ISerialization
 
 	public void StopSfx(SoundEffect effect)
 	{
-		string text = effect.ToString();
+		string effectName = effect.ToString();
 		int index = 0;
 		// Deactivate removes the source from this list and shifts the later items down, so the
 		// index advances only when nothing was removed.
 		while (index < this.activeSourcesList.Count)
 		{
 			AudioSource audioSource = this.activeSourcesList[index];
-			if (audioSource.name == text && audioSource.isPlaying)
+			if (audioSource.name == effectName && audioSource.isPlaying)
 			{
 				audioSource.Stop();
 				this.Deactivate(audioSource);
