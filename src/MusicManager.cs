@@ -133,10 +133,10 @@ public class MusicManager : SingletonMonoBehaviour<MusicManager>
             {
                 Destroy(bgmAudioSource[i].gameObject);
             }
-            GameObject go2 = new GameObject ("bgm", typeof(AudioSource));
-            go2.transform.parent = transform;
+            GameObject go = new GameObject ("bgm", typeof(AudioSource));
+            go.transform.parent = transform;
 
-            this.bgmAudioSource[i] = go2.GetComponent<AudioSource> ();
+            this.bgmAudioSource[i] = go.GetComponent<AudioSource> ();
             this.bgmAudioSource[i].loop = false;
             this.bgmAudioSource[i].playOnAwake = false;
             this.bgmAudioSource[i].spatialBlend = 0f;
