@@ -59,9 +59,9 @@ public class FreeGiftController2d : MonoBehaviour
         var donutsSet = donutAll.GetComponentsInChildren<DonutMover>(true);
         // Needs at least one DonutMover under donutAll to clone from.
         var donutPattern = donutsSet[0].transform;
-        var donutAllRectTransform = donutAll.GetComponent<UIWidget>();
+        var donutAllWidget = donutAll.GetComponent<UIWidget>();
         // Half the diagonal of the widget bounds. Random placement uses it as a square half-size.
-        var viewRect = donutAllRectTransform.CalculateBounds().extents.magnitude;
+        var viewRect = donutAllWidget.CalculateBounds().extents.magnitude;
         for (var i = 0; i < Mathf.Max(donutsSet.Length, count); i++)
         {
             GameObject child;
