@@ -146,8 +146,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>, ISerialization
 
 	public AudioSource PlaySfx(SoundEffect effect, GameObject parent, bool loop = false)
 	{
-		Transform parent2 = parent.transform;
-		return this.PlaySfxInternal(effect, default(Vector3), parent2, 1f, loop);
+		return this.PlaySfxInternal(effect, default(Vector3), parent.transform, 1f, loop);
 	}
 
 	public AudioSource PlaySfx(SoundEffect effect, Vector3 position)
@@ -157,15 +156,13 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>, ISerialization
 
 	public AudioSource PlaySfx2D(SoundEffect effect, bool loop = false)
 	{
-		bool loop2 = loop;
 		// A spatial blend of 0 makes the sound fully 2D, with no distance rolloff.
-		return this.PlaySfxInternal(effect, default(Vector3), null, 0f, loop2);
+		return this.PlaySfxInternal(effect, default(Vector3), null, 0f, loop);
 	}
 
 	public AudioSource PlaySfx2D(AudioClip clip, bool loop = false)
 	{
-		bool loop2 = loop;
-		return this.PlaySfxInternal(clip, default(Vector3), null, 0f, loop2);
+		return this.PlaySfxInternal(clip, default(Vector3), null, 0f, loop);
 	}
 
 	public AudioSource PlaySfxOrChangeVolumeAndPitch(SoundEffect effect, float mulVolume = 1f, float addVolume = 0f, float mulPitch = 1f, float addPitch = 0f)
