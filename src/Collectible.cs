@@ -22,7 +22,7 @@ public class Collectible : MonoBehaviour {
 
     public int amount {
         get {
-            return (int) _amount;
+            return _amount;
         }
     }
 

@@ -72,7 +72,7 @@ public class EnvironmentManager : SingletonMonoBehaviour<EnvironmentManager>
 	{
 		if (currentSettings.backgroundPrefab != null)
 		{
-			_background = Object.Instantiate(currentSettings.backgroundPrefab) as GameObject;
+			_background = Object.Instantiate(currentSettings.backgroundPrefab);
 		}
 	}
 
